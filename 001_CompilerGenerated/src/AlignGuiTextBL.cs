@@ -1,0 +1,57 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AlignGuiTextBL : MonoBehaviour
+{
+	public int topX;
+
+	public int topY;
+
+	public Color color = new Color(0f, 0f, 0f, 1f);
+
+	/// <summary>
+	/// Needs a GUIText. Awake dereferences it without checking.
+	/// </summary>
+	public void Awake()
+	{
+		this.guiText.material.color = this.color;
+	}
+
+	public void Start()
+	{
+		// Offsets are applied as given, in pixels.
+		if (!(this.guiText == null))
+		{
+			int num = this.topX;
+			Vector2 pixelOffset = this.guiText.pixelOffset;
+			float num2 = pixelOffset.x = num;
+			Vector2 vector;
+			Vector2 vector2 = vector = pixelOffset;
+			this.guiText.pixelOffset = vector;
+			num = this.topY;
+			Vector2 pixelOffset2 = this.guiText.pixelOffset;
+			num2 = pixelOffset2.y = num;
+			Vector2 vector3;
+			Vector2 vector4 = vector3 = pixelOffset2;
+			this.guiText.pixelOffset = vector3;
+		}
+	}
+
+	/// <summary>
+	/// Reapplies the offsets when this message arrives.
+	/// </summary>
+	public void ScreenResolutionChanged()
+	{
+		this.Start();
+	}
+
+	/// <summary>
+	/// Re-enabling restores both colour and position.
+	/// </summary>
+	public void OnEnable()
+	{
+		this.Awake();
+		this.Start();
+	}
+}

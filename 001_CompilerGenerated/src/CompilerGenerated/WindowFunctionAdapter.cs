@@ -1,0 +1,26 @@
+namespace CompilerGenerated
+{
+	[System.Serializable]
+	internal sealed class WindowFunctionAdapter
+	{
+		protected ad callable;
+
+		public WindowFunctionAdapter(ad from)
+		{
+			callable = from;
+		}
+
+		/// <summary>
+		/// windowId is dropped, since the wrapped callable is invoked without arguments.
+		/// </summary>
+		public void Invoke(int windowId)
+		{
+			callable.Invoke();
+		}
+
+		public static UnityEngine.GUI.WindowFunction Adapt(ad from)
+		{
+			return new UnityEngine.GUI.WindowFunction(new WindowFunctionAdapter(from).Invoke);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LevelManager : MonoBehaviour
+{
+	public LevelManager() //build-in constructor
+	{
+	}
+
+	public void Awake()
+	{
+		FastSinTable.Init();
+		Statistic.ResetStats();
+		SoundManager.SetGlobalVolume(Global.volume);
+		Global.cursor = GameObject.Find("/_Crosshair").transform;
+	}
+
+	public void Main()
+	{
+	}
+}

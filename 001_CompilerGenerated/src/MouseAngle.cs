@@ -1,0 +1,37 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class MouseAngle : MonoBehaviour
+{
+	private Vector3 screenMiddle;
+
+	private Vector3 mousePos;
+
+	private Resolution res;
+
+	public void Start()
+	{
+		this.res = Screen.currentResolution;
+		// The midpoint lies in the XZ plane, so the cursor offset becomes a horizontal direction.
+		Vector3 vector = new Vector3(this.res.width * 0.5f, 0f, this.res.height * 0.5f);
+		this.screenMiddle = vector;
+	}
+
+	public void Update()
+	{
+		// Recomputes the midpoint only when the resolution changes.
+		if (!RuntimeServices.EqualityOperator(this.res, Screen.currentResolution))
+		{
+			this.res = Screen.currentResolution;
+			Vector3 vector = new Vector3(this.res.width * 0.5f, 0f, this.res.height * 0.5f);
+			this.screenMiddle = vector;
+		}
+		this.mousePos = new Vector3(Input.mousePosition.x, 0f, Input.mousePosition.y);
+		Vector3 vector2 = this.mousePos - this.screenMiddle;
+		Debug.Log(this.transform.name);
+		// With the cursor exactly on the midpoint the vector is zero and gives no direction.
+		this.transform.rotation = Quaternion.LookRotation(vector2);
+	}
+}

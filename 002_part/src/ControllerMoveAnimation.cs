@@ -1,0 +1,7 @@
+[System.Serializable]
+public class ControllerMoveAnimation : UnityEngine.MonoBehaviour {
+    public ControllerMoveAnimation() {
+    }
+    public void Main() {
+    }
+}
