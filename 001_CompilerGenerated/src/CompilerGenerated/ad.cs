@@ -1,0 +1,7 @@
+namespace CompilerGenerated
+{
+	/// <summary>
+	/// A callable with no parameters and no result, as the compiler made it for window functions.
+	/// </summary>
+	public delegate void ad();
+}
