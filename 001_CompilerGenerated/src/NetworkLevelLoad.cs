@@ -157,7 +157,7 @@ public class NetworkLevelLoad : MonoBehaviour
         GUILayout.Label("Time in min.: " + time);
         if (Network.isServer)
         {
-            gameLenSliderValue = GUILayout.HorizontalSlider(gameLenSliderValue, 1, 15, GUILayout.Width(420));
+            gameLenSliderValue = GUILayout.HorizontalSlider(Global.gameDuration / 60, 1, 15, GUILayout.Width(420));
             time = (int) gameLenSliderValue;
             Global.gameDuration = time*60;
         }

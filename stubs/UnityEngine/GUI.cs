@@ -134,6 +134,7 @@ namespace UnityEngine
 		public static Rect Window(int id, Rect clientRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
 		{
 			GUI.Draw("== " + text + " ==");
+			GUI.Take(text, true);
 			func(id);
 			return clientRect;
 		}

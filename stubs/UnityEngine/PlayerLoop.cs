@@ -81,6 +81,18 @@ namespace UnityEngine
 			Debug.drawn.Clear();
 		}
 
+		/// <summary>
+		/// Takes an object and its children out of the scene: a prefab for Instantiate to copy.
+		/// </summary>
+		public static GameObject Prefab(GameObject go)
+		{
+			foreach (Component t in go.GetComponentsInChildren(typeof(Transform)))
+			{
+				GameObject.scene.Remove(t.gameObject);
+			}
+			return go;
+		}
+
 		static void Run(string message)
 		{
 			foreach (MonoBehaviour b in Behaviours().Where(b => b.enabled && b.started))

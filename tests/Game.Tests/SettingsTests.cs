@@ -1,26 +1,20 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class SettingsTests : IDisposable
+public class SettingsTests
 {
-	readonly string folder = Directory.CreateTempSubdirectory().FullName;
+	readonly string folder = World.folder;
 
 	public SettingsTests()
 	{
 		World.Reset();
-		Application.dataPath = folder;
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(folder, true);
 	}
 
 	[Fact]
 	public void LoadIniClampsAndCutsAndSaveIniReadsBack()
 	{
+		File.Delete(folder + "/config.ini");
 		iniManager.LoadIni();
 		Assert.Equal("Blobinho", Global.playerName);
 		Assert.Equal(25678, Global.port);

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -18,9 +19,13 @@ static class World
 		.Where(f => !f.IsLiteral && !f.IsInitOnly)
 		.ToDictionary(f => f, f => f.GetValue(null));
 
+	public static readonly string folder = Directory.CreateTempSubdirectory().FullName;
+
 	public static void Reset()
 	{
 		PlayerLoop.Reset();
+		Application.dataPath = folder;
+		Config("", "");
 		foreach (var field in start)
 		{
 			object value = field.Value;
@@ -34,6 +39,49 @@ static class World
 			}
 			field.Key.SetValue(null, value);
 		}
+	}
+
+	/// <summary>
+	/// Writes the settings file; the master server always points at this machine.
+	/// </summary>
+	public static void Config(string global, string server)
+	{
+		File.WriteAllText(folder + "/config.ini", "[Global]\nmasterServerIp=127.0.0.1\n" + global + "\n[Server]\n" + server + "\n");
+	}
+
+	/// <summary>
+	/// Loads a level through the host's scene builders and runs its first frame.
+	/// </summary>
+	public static void Load(string level)
+	{
+		Scenes.Register();
+		Application.LoadLevel(level);
+		Frames(1);
+	}
+
+	public static void Click(string text)
+	{
+		Device.Click(text);
+		Frames(1);
+	}
+
+	public static void Type(string label, string text)
+	{
+		Device.Type(label, text);
+		Frames(1);
+	}
+
+	/// <summary>
+	/// Runs an RPC of the object's view here, as the wire brings it from another peer.
+	/// </summary>
+	public static void Rpc(Component c, string method, params object[] args)
+	{
+		c.networkView.RPC(method, Network.player, args);
+	}
+
+	public static T Field<T>(object o, string name)
+	{
+		return (T) o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	public static void Frames(int count, float deltaTime = 0.02f)
