@@ -116,6 +116,7 @@ public static class Scenes
 		net.confetti = Confetti();
 		net.jumpSounds = new[] { new AudioClip("jump1", 0.4f), new AudioClip("jump2", 0.4f) };
 		blob.AddComponent<ThirdPersonNetworkInit>();
+		blob.AddComponent<NetworkInterpolatedTransform>();
 		return PlayerLoop.Prefab(blob);
 	}
 

@@ -173,6 +173,14 @@ public class CamFollow : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Receives the blob that ThirdPersonNetworkInit sends to the main camera.
+	/// </summary>
+	public void SetTarget(Transform newTarget)
+	{
+		this.target = newTarget;
+	}
+
+	/// <summary>
 	/// Snaps to the target with no easing. The target must be set.
 	/// </summary>
 	public void ResetView()

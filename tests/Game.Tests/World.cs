@@ -59,6 +59,63 @@ static class World
 		Frames(1);
 	}
 
+	/// <summary>
+	/// Starts a server from the menu (or joins one as a client) and goes to the stadium.
+	/// </summary>
+	public static InGameMenu Stadium(bool server, bool dedicated = false)
+	{
+		Load("loader");
+		if (server)
+		{
+			Click("Start Game");
+			if (dedicated)
+			{
+				Click("Dedicated:");
+			}
+			Click("Start Server");
+		}
+		else
+		{
+			Network.Connect("127.0.0.1", 25678);
+			Rpc(Find<GameMenu>(), "LoadGame", "1_Stadium");
+		}
+		Frames(3);
+		return Find<InGameMenu>();
+	}
+
+	/// <summary>
+	/// The server's ball as it arrives on a client.
+	/// </summary>
+	public static GameObject RemoteBall()
+	{
+		var ball = (GameObject) Object.Instantiate(Find<InGameMenu>().footballPrefab);
+		ball.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo());
+		return ball;
+	}
+
+	public static T Find<T>() where T : Object
+	{
+		return (T) Object.FindObjectOfType(typeof(T));
+	}
+
+	/// <summary>
+	/// Sends a message to every object, as the engine does for network events.
+	/// </summary>
+	public static void Broadcast(string message, object value)
+	{
+		foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	public static void Key(string name)
+	{
+		Device.Press(name);
+		Frames(1);
+		Device.Release(name);
+	}
+
 	public static void Click(string text)
 	{
 		Device.Click(text);
