@@ -79,6 +79,8 @@ namespace UnityEngine
 			GUI.Reset();
 			Network.Reset();
 			Debug.drawn.Clear();
+			Physics.ignored.Clear();
+			Gizmos.drawn.Clear();
 		}
 
 		/// <summary>

@@ -285,7 +285,7 @@ public class MatchTests
 		GameObject sound = GameObject.Find("/sound_whistle");
 		Assert.Equal(new Vector3(1f, 0f, 2f), sound.transform.position);
 		Assert.True(sound.audio.isPlaying);
-		Assert.Single(Object.FindObjectsOfType(typeof(AudioSource)).Where(a => a.name == "sound_whistle"));
+		Assert.Single(Object.FindObjectsOfType(typeof(AudioSource)), a => a.name == "sound_whistle");
 		SoundManager.CreateSound(clip, Vector3.zero, true);
 		Assert.Equal(2, Object.FindObjectsOfType(typeof(AudioSource)).Count(a => a.name == "sound_whistle"));
 		World.Frames(76);

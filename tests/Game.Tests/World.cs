@@ -21,8 +21,15 @@ static class World
 
 	public static readonly string folder = Directory.CreateTempSubdirectory().FullName;
 
+	/// <summary>
+	/// What the game wrote to the log since the last reset.
+	/// </summary>
+	public static StringWriter log;
+
 	public static void Reset()
 	{
+		log = new StringWriter();
+		System.Console.SetOut(log);
 		PlayerLoop.Reset();
 		Application.dataPath = folder;
 		Config("", "");
@@ -107,6 +114,20 @@ static class World
 		{
 			go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	/// <summary>
+	/// Joins a team as the server and puts the blob, facing +z, and the ball in place.
+	/// </summary>
+	public static GameObject Player(string team, Vector3 position, Vector3 ball)
+	{
+		Stadium(true);
+		Click(team);
+		Frames(1);
+		Global.myPlayer.transform.position = position;
+		Global.myPlayer.transform.rotation = Quaternion.identity;
+		Global.football.position = ball;
+		return Global.myPlayer.transform.gameObject;
 	}
 
 	public static void Key(string name)
