@@ -543,11 +543,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get; set; }
 		public Vector3 direction { get; set; }
-
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + direction * distance;
-		}
 	}
 
 	public struct RaycastHit
@@ -561,6 +556,5 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 }

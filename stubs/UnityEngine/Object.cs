@@ -488,19 +488,9 @@ namespace UnityEngine
 			return gameObject.GetComponent<T>();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return gameObject.GetComponents(type);
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			return gameObject.GetComponentInChildren(type);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return gameObject.GetComponentsInChildren(type);
 		}
 
 		public void SendMessage(string methodName)
