@@ -103,6 +103,7 @@ public class FlyAndDie : MonoBehaviour {
 	}
 	
 	public void Main (){
+		if (renderer) originalAlpha = renderer.material.color.a;
 		if (light)
 		{
 			originalR = light.color.r;
