@@ -86,12 +86,12 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 		SoundManager.CreateSound(this.awakeSound, base.transform.position, false);
 	}
 
-	public void run()
+	public void Run()
 	{
 		base.animation.CrossFade("run", 0.5F);
 	}
 
-	public void idle()
+	public void Idle()
 	{
 		base.animation.CrossFade("idle", 0.5F);
 		if (!this.hurtTrigger) 

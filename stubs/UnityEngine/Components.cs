@@ -37,8 +37,11 @@ namespace UnityEngine
 	/// <summary>
 	/// The ground is the plane y = 0: a move ends on or above it.
 	/// </summary>
-	public class CharacterController : CapsuleCollider
+	public class CharacterController : Collider
 	{
+		public float radius = 0.5f;
+		public float height = 2f;
+		public Vector3 center;
 		public Vector3 velocity;
 		public bool isGrounded;
 
