@@ -179,6 +179,7 @@ public static class Scenes
 		var part = new GameObject(name);
 		part.transform.parent = parent.transform;
 		part.transform.localPosition = Vector3.zero;
+		part.transform.localRotation = Quaternion.identity;
 		foreach (Type type in components)
 		{
 			part.AddComponent(type);
