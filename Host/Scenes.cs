@@ -153,7 +153,7 @@ public static class Scenes
 	/// <summary>
 	/// A figure that walks and jumps: controller, clips, sound and a shadow below it.
 	/// </summary>
-	static GameObject Figure(string name, Vector3 position, float yaw)
+	public static GameObject Figure(string name, Vector3 position, float yaw)
 	{
 		var figure = new GameObject(name);
 		figure.transform.position = position;
@@ -174,7 +174,7 @@ public static class Scenes
 		}
 	}
 
-	static GameObject Part(string name, GameObject parent, params Type[] components)
+	public static GameObject Part(string name, GameObject parent, params Type[] components)
 	{
 		var part = new GameObject(name);
 		part.transform.parent = parent.transform;

@@ -97,7 +97,7 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 		if (!this.hurtTrigger) 
 		{
 			this.hurtTrigger = true;
-			// hurtTrigger makes sure the player is damaged at most once, even if idle is called
+			// hurtTrigger makes sure the player is damaged at most once, even if Idle is called
 			// again.
 			this.target.SendMessage("ApplyDamage", this.damage);
 		}

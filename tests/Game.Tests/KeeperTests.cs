@@ -10,28 +10,13 @@ public class KeeperTests
 	}
 
 	/// <summary>
-	/// A figure as the stadium builds one: controller, clips, sound, shadow and head parts.
+	/// A figure as the stadium builds one, with the head parts of a keeper.
 	/// </summary>
 	static GameObject Figure(Vector3 position, float yaw)
 	{
-		var figure = new GameObject("figure");
-		figure.transform.position = position;
-		figure.transform.eulerAngles = new Vector3(0f, yaw, 0f);
-		figure.AddComponent<CharacterController>();
-		figure.AddComponent<AudioSource>().clip = new AudioClip("whistle", 0.6f);
-		var animation = figure.AddComponent<Animation>();
-		foreach (string clip in new[] { "run", "jump", "shoot" })
-		{
-			animation.AddClip(new AnimationClip(clip, 0.5f), clip);
-		}
-		Transform part = figure.transform;
-		foreach (string name in new[] { "shadowPlane", "spine", "back", "neck", "head" })
-		{
-			var child = new GameObject(name).transform;
-			child.parent = name == "spine" ? figure.transform : part;
-			child.localPosition = name == "head" ? new Vector3(0f, 2f, 0f) : Vector3.zero;
-			part = child;
-		}
+		GameObject figure = Scenes.Figure("figure", position, yaw);
+		figure.audio.clip = new AudioClip("whistle", 0.6f);
+		Scenes.Part("head", Scenes.Part("neck", Scenes.Part("back", Scenes.Part("spine", figure)))).transform.localPosition = new Vector3(0f, 2f, 0f);
 		return figure;
 	}
 

@@ -70,13 +70,13 @@ public class MenuTests
 		World.Click("Serverlist");
 		Assert.Contains("No Servers found.", Device.screen);
 
-		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Alpha", connectedPlayers = 3, playerLimit = 8, passwordProtected = true, ip = new[] { "10.0.0.5" }, port = 25700 });
-		MasterServer.hosts.Add(new HostData { gameType = "Other", gameName = "Elsewhere", ip = new[] { "10.0.0.6" } });
+		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Alpha", connectedPlayers = 3, playerLimit = 8, passwordProtected = true, ip = new[] { "127.0.0.5" }, port = 25700 });
+		MasterServer.hosts.Add(new HostData { gameType = "Other", gameName = "Elsewhere", ip = new[] { "127.0.0.6" } });
 		World.Click("Refresh Servers");
 		Assert.Contains("*Alpha 3 / 8", Device.screen);
 		Assert.DoesNotContain("Elsewhere", Device.screen);
 
-		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Beta", connectedPlayers = 1, playerLimit = 4, ip = new[] { "10.0.0.7" }, port = 25701 });
+		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Beta", connectedPlayers = 1, playerLimit = 4, ip = new[] { "127.0.0.7" }, port = 25701 });
 		World.Frames(400);
 		Assert.DoesNotContain("Beta", Device.screen);
 		World.Frames(100);
@@ -85,7 +85,7 @@ public class MenuTests
 		World.Type("Password:", "PassWord");
 		World.Click("Connect");
 		Assert.True(Network.isClient);
-		Assert.Equal("10.0.0.5", Network.connectedTo);
+		Assert.Equal("127.0.0.5", Network.connectedTo);
 		Assert.Equal(25700, Network.connectedPort);
 		Assert.Equal("password", Network.connectPassword);
 	}
@@ -95,12 +95,12 @@ public class MenuTests
 	{
 		World.Load("loader");
 		World.Click("Connect to IP");
-		World.Type("Host-IP:", "10.1.2.3");
+		World.Type("Host-IP:", "127.1.2.3");
 		World.Type("Host-IP:#2", "25710");
 		World.Type("Password:", "Secret");
 		World.Click("Is LAN game:");
 		World.Click("Connect");
-		Assert.Equal("10.1.2.3:25710", Network.connectedTo + ":" + Network.connectedPort);
+		Assert.Equal("127.1.2.3:25710", Network.connectedTo + ":" + Network.connectedPort);
 		Assert.Equal("secret", Network.connectPassword);
 		Assert.True(Network.useNat);
 
