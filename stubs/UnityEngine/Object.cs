@@ -332,7 +332,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
-			foreach (GameObject go in new[] { this }.Concat(GetComponentsInChildren(typeof(Transform)).Select(t => t.gameObject).Skip(1)))
+			foreach (GameObject go in GetComponentsInChildren(typeof(Transform)).Select(t => t.gameObject))
 			{
 				received |= go.Receive(methodName, value, value != null);
 			}
