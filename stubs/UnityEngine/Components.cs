@@ -11,11 +11,10 @@ namespace UnityEngine
 	public enum WrapMode { Default, Once, Loop }
 
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class CapsuleCollider : Collider
@@ -275,7 +274,8 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		internal Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		internal int holders;
 
 		public Color GetColor(string propertyName)
 		{
@@ -295,7 +295,43 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material;
+		Material held;
+
+		/// <summary>
+		/// This renderer's own material: reading it while another renderer holds the same one
+		/// gives this renderer a copy first.
+		/// </summary>
+		public Material material
+		{
+			get
+			{
+				if (held && held.holders > 1)
+				{
+					material = new Material { name = held.name, color = held.color, mainTexture = held.mainTexture, colors = new Dictionary<string, Color>(held.colors) };
+				}
+				return held;
+			}
+			set
+			{
+				if (held)
+				{
+					held.holders--;
+				}
+				held = value;
+				if (held)
+				{
+					held.holders++;
+				}
+			}
+		}
+
+		internal override Component Clone()
+		{
+			var r = (Renderer) base.Clone();
+			r.held = null;
+			r.material = held;
+			return r;
+		}
 	}
 
 	public class MeshRenderer : Renderer

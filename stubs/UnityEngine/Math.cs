@@ -496,7 +496,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random rng = new System.Random();
+		internal static System.Random rng = new System.Random();
 
 		public static float value => (float)rng.NextDouble();
 

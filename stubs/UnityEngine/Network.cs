@@ -7,13 +7,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
+	public enum RPCMode { Server, Others, All, AllBuffered }
 
 	public enum NetworkPeerType { Disconnected, Server, Client }
 
 	public enum NetworkDisconnection { LostConnection, Disconnected }
 
-	public enum NetworkConnectionError { NoError, ConnectionFailed, InvalidPassword, TooManyConnectedPlayers }
+	public enum NetworkConnectionError { NoError, ConnectionFailed, InvalidPassword }
 
 	public enum ConnectionTesterStatus
 	{
@@ -70,7 +70,6 @@ namespace UnityEngine
 	{
 		public NetworkPlayer sender;
 		public double timestamp;
-		public NetworkView networkView;
 	}
 
 	/// <summary>
@@ -115,7 +114,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			var info = new NetworkMessageInfo { sender = Network.player, timestamp = Network.time, networkView = this };
+			var info = new NetworkMessageInfo { sender = Network.player, timestamp = Network.time };
 			foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToList())
 			{
 				foreach (MethodInfo m in PlayerLoop.Methods(b.GetType(), name).Where(m => m.IsDefined(typeof(RPC))))
@@ -248,7 +247,7 @@ namespace UnityEngine
 			NetworkView view = go.networkView;
 			view.owner = player;
 			view.group = group;
-			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = player, timestamp = time, networkView = view }, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = player, timestamp = time }, SendMessageOptions.DontRequireReceiver);
 			return go;
 		}
 
@@ -262,12 +261,12 @@ namespace UnityEngine
 
 		public static void RemoveRPCs(NetworkPlayer owner)
 		{
-			sent.RemoveAll(c => c.view.owner == owner && c.target is RPCMode m && (m == RPCMode.AllBuffered || m == RPCMode.OthersBuffered));
+			sent.RemoveAll(c => c.view.owner == owner && c.target is RPCMode m && m == RPCMode.AllBuffered);
 		}
 
 		public static void RemoveRPCsInGroup(int group)
 		{
-			sent.RemoveAll(c => c.view.group == group && c.target is RPCMode m && (m == RPCMode.AllBuffered || m == RPCMode.OthersBuffered));
+			sent.RemoveAll(c => c.view.group == group && c.target is RPCMode m && m == RPCMode.AllBuffered);
 		}
 
 		public static void SetLevelPrefix(int prefix)

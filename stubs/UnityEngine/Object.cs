@@ -185,7 +185,7 @@ namespace UnityEngine
 		internal List<Component> components = new List<Component>();
 		public int layer;
 		public string tag = "Untagged";
-		public bool active = true;
+		bool isActive = true;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -203,9 +203,21 @@ namespace UnityEngine
 			get { return (Transform) components[0]; }
 		}
 
-		public GameObject gameObject
+		/// <summary>
+		/// Making the object active sends OnEnable to its awake, enabled scripts.
+		/// </summary>
+		public bool active
 		{
-			get { return this; }
+			get { return isActive; }
+			set
+			{
+				bool was = isActive;
+				isActive = value;
+				foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().Where(b => value && !was && b.awoken && b.enabled).ToList())
+				{
+					PlayerLoop.Call(b, "OnEnable");
+				}
+			}
 		}
 
 		public AudioSource audio
@@ -503,11 +515,6 @@ namespace UnityEngine
 			gameObject.SendMessage(methodName, value);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			gameObject.SendMessage(methodName, value, options);
-		}
-
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			gameObject.BroadcastMessage(methodName, value, options);
@@ -534,7 +541,24 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		public bool enabled = true;
+		bool isEnabled = true;
+
+		/// <summary>
+		/// Turning an awake script on sends it OnEnable.
+		/// </summary>
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				bool was = isEnabled;
+				isEnabled = value;
+				if (value && !was && this is MonoBehaviour b && b.awoken && gameObject.active)
+				{
+					PlayerLoop.Call(b, "OnEnable");
+				}
+			}
+		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -566,11 +590,19 @@ namespace UnityEngine
 			Debug.Log(message);
 		}
 
+		/// <summary>
+		/// A new instance, whose constructor gives the private fields their first values, with the
+		/// public fields taken from this one and arrays copied.
+		/// </summary>
 		internal override Component Clone()
 		{
-			var b = (MonoBehaviour) base.Clone();
-			b.awoken = b.started = false;
-			b.invokes = new List<KeyValuePair<float, string>>();
+			var b = (MonoBehaviour) Activator.CreateInstance(GetType());
+			foreach (FieldInfo f in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				object value = f.GetValue(this);
+				f.SetValue(b, value is Array array ? array.Clone() : value);
+			}
+			b.enabled = enabled;
 			return b;
 		}
 	}

@@ -61,10 +61,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Empties the world: no objects, no time, no connection, no input.
+		/// Empties the world: no objects, no time, no connection, no input, and random numbers
+		/// that repeat from here.
 		/// </summary>
 		public static void Reset()
 		{
+			Random.rng = new System.Random(0);
 			foreach (GameObject go in GameObject.scene.ToList())
 			{
 				go.DestroyNow();
@@ -115,6 +117,10 @@ namespace UnityEngine
 				b.awoken = true;
 				Call(b, "Awake");
 				Call(b, "Main");
+				if (b.enabled)
+				{
+					Call(b, "OnEnable");
+				}
 			}
 		}
 

@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal List<Transform> children = new List<Transform>();
@@ -106,21 +104,9 @@ namespace UnityEngine
 			LookAt(target.position);
 		}
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self)
-			{
-				localRotation = localRotation * Quaternion.Euler(eulerAngles);
-			}
-			else
-			{
-				rotation = Quaternion.Euler(eulerAngles) * rotation;
-			}
-		}
-
 		public void Rotate(float x, float y, float z)
 		{
-			Rotate(new Vector3(x, y, z));
+			localRotation = localRotation * Quaternion.Euler(x, y, z);
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)

@@ -130,6 +130,9 @@ public class EffectTests
 		World.Stadium(true);
 		var holder = new GameObject("holder");
 		GameObject prefab = World.Find<InGameMenu>().playerPrefab.GetComponent<BlobNetCode>().confetti;
+		GameObject piece = prefab.GetComponent<ConfettiFirework>().confetti;
+		piece.GetComponent<FlyAndDie>().fadeOut = true;
+		piece.GetComponent<FlyAndDie>().fadeSeconds = 10f;
 		var firework = (GameObject) Object.Instantiate(prefab, new Vector3(0f, 2f, 0f), Quaternion.identity);
 		firework.transform.parent = holder.transform;
 		firework.GetComponent<ConfettiFirework>().onlyOnJump = true;
@@ -146,6 +149,8 @@ public class EffectTests
 		GameObject[] pieces = Pieces();
 		Assert.Equal(2, pieces.Length);
 		Assert.All(pieces, p => Assert.InRange((p.transform.position - new Vector3(5f, 3f, 0f)).magnitude, 0f, 1f));
+		Assert.All(pieces, p => Assert.Equal(1f - World.Field<float>(p.GetComponent<FlyAndDie>(), "timer") / 10f, p.renderer.material.color.a, 4));
+		Assert.Equal(1f, piece.renderer.material.color.a);
 		World.Frames(310);
 		Assert.True(firework == null);
 		Assert.Empty(Pieces());

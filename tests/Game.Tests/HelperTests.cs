@@ -111,6 +111,10 @@ public class HelperTests
 		bc.pixelInset = new Rect();
 		World.Broadcast("ScreenResolutionChanged", null);
 		Check();
+		blAlign.enabled = false;
+		blAlign.topX = 40;
+		blAlign.enabled = true;
+		Assert.Equal(40f, bl.pixelOffset.x);
 
 		World.Frames(148);
 		Assert.Equal("", fps.text);

@@ -193,29 +193,37 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void RemoteBlobMovesBetweenReceivedStatesJumpsAndHidesItsName()
+	public void RemoteBlobsMoveBetweenTheirOwnReceivedStatesJumpAndHideTheirNames()
 	{
 		InGameMenu menu = World.Stadium(false);
 		World.Rpc(menu, "JoinTeam", Network.player, "Blobinho", 2);
 		var mine = Global.myPlayer.transform.GetComponent<BlobNetCode>();
-		var remote = (GameObject) Object.Instantiate(menu.playerPrefab);
-		remote.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo());
-		World.Rpc(remote.GetComponent<BlobNetCode>(), "SetTeamNameAndPos", 3, "Host", Vector3.zero);
-		World.Frames(10);
-		foreach (var (x, age) in new[] { (0f, 0.1), (2f, 0.0) })
+		GameObject Remote(string name)
 		{
-			mine.transform.position = new Vector3(x, 0f, 0f);
+			var blob = (GameObject) Object.Instantiate(menu.playerPrefab);
+			blob.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo());
+			World.Rpc(blob.GetComponent<BlobNetCode>(), "SetTeamNameAndPos", 3, name, Vector3.zero);
+			return blob;
+		}
+		void Send(GameObject to, Vector3 at, double age)
+		{
+			mine.transform.position = at;
 			var stream = new BitStream();
 			mine.OnSerializeNetworkView(stream, new NetworkMessageInfo());
-			remote.GetComponent<BlobNetCode>().OnSerializeNetworkView(new BitStream(stream), new NetworkMessageInfo { timestamp = Network.time - age });
+			to.GetComponent<BlobNetCode>().OnSerializeNetworkView(new BitStream(stream), new NetworkMessageInfo { timestamp = Network.time - age });
 		}
+		GameObject remote = Remote("Host");
+		GameObject other = Remote("Guest");
+		World.Frames(10);
+		Send(remote, Vector3.zero, 0.1);
+		Send(remote, new Vector3(2f, 0f, 0f), 0.0);
+		Send(other, new Vector3(-10f, 0f, 5f), 0.0);
+		Remote("Late");
 		World.Frames(1);
 		Assert.Equal(1.2f, remote.transform.position.x, 1);
+		Assert.Equal(new Vector3(-10f, 0f, 5f), other.transform.position);
 
-		mine.transform.position = new Vector3(2f, 1f, 0f);
-		var jump = new BitStream();
-		mine.OnSerializeNetworkView(jump, new NetworkMessageInfo());
-		remote.GetComponent<BlobNetCode>().OnSerializeNetworkView(new BitStream(jump), new NetworkMessageInfo { timestamp = Network.time });
+		Send(remote, new Vector3(2f, 1f, 0f), 0.0);
 		World.Frames(5);
 		Assert.StartsWith("jump", remote.audio.clip.name);
 		Assert.True(remote.audio.isPlaying);

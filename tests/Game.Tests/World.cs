@@ -44,6 +44,10 @@ static class World
 			{
 				value = new Hashtable(table);
 			}
+			else if (value is System.Random)
+			{
+				value = new System.Random(0);
+			}
 			field.Key.SetValue(null, value);
 		}
 	}
