@@ -32,7 +32,7 @@ public static class Scenes
 	{
 		var cam = new GameObject("_MainCamera") { tag = "MainCamera" };
 		cam.AddComponent<Camera>();
-		cam.AddComponent<CamFollow>();
+		cam.AddComponent<CamFollow>().speed = 15f;
 		cam.AddComponent<AudioListener>();
 		cam.transform.position = new Vector3(0f, 12f, -30f);
 		cam.transform.LookAt(Vector3.zero);

@@ -125,7 +125,7 @@ public class FootballBehaviour : MonoBehaviour {
 			actVelocity = rigidbody.velocity;
 			if (actVelocity.sqrMagnitude > maxVelocity * maxVelocity)
 			{
-				rigidbody.velocity = rigidbody.velocity * (maxVelocity * maxVelocity / actVelocity.sqrMagnitude);
+				rigidbody.velocity = rigidbody.velocity * (maxVelocity / actVelocity.magnitude);
 				actVelocity = rigidbody.velocity;
 			}
 		}

@@ -172,12 +172,13 @@ namespace UnityEngine
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		// Rotation whose z axis points along forward, keeping y up. A zero vector gives identity.
+		// The same rotation, with the angles as a vector's x, y and z.
 		public static Quaternion Euler(Vector3 euler)
 		{
 			return Euler(euler.x, euler.y, euler.z);
 		}
 
+		// Rotation whose z axis points along forward, keeping y up. A zero vector gives identity.
 		public static Quaternion LookRotation(Vector3 forward)
 		{
 			if (forward == Vector3.zero)

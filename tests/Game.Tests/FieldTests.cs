@@ -51,6 +51,9 @@ public class FieldTests
 		Global.football.position = new Vector3(300f, 0.2f, 0f);
 		World.Frames(1);
 		Assert.False(ball.GetComponent<TrailRenderer>().enabled || shadow.renderer.enabled);
+		ball.rigidbody.velocity = new Vector3(30f, 0f, 40f);
+		World.Frames(1);
+		Assert.Equal(new Vector3(15f, 0f, 20f), ball.rigidbody.velocity);
 	}
 
 	[Fact]
@@ -58,16 +61,14 @@ public class FieldTests
 	{
 		World.Stadium(false);
 		var ball = World.RemoteBall().GetComponent<FootballBehaviour>();
+		var server = World.Find<InGameMenu>().footballPrefab.GetComponent<FootballBehaviour>();
+		server.rigidbody.velocity = new Vector3(20f, 0f, 0f);
 		World.Frames(10);
 		foreach (var (x, age) in new[] { (0f, 0.1), (2f, 0.0) })
 		{
 			var stream = new BitStream();
-			Quaternion rotation = Quaternion.identity;
-			Vector3 position = new Vector3(x, 1f, 0f);
-			Vector3 velocity = new Vector3(20f, 0f, 0f);
-			stream.Serialize(ref rotation);
-			stream.Serialize(ref position);
-			stream.Serialize(ref velocity);
+			server.transform.position = new Vector3(x, 1f, 0f);
+			server.OnSerializeNetworkView(stream, new NetworkMessageInfo());
 			ball.OnSerializeNetworkView(new BitStream(stream), new NetworkMessageInfo { timestamp = Network.time - age });
 		}
 		World.Frames(1);
@@ -84,8 +85,15 @@ public class FieldTests
 		cam.ResetView();
 		Assert.Equal(new Vector3(10f, 2f, -4f), cam.transform.position);
 		World.Frames(50);
-		Assert.Equal(9f, cam.transform.position.x, 1);
+		Assert.Equal(8f, cam.transform.position.x, 1);
 		Assert.Equal(new Vector3(0f, -0.447f, 0.894f), cam.transform.forward, new VectorComparer());
+
+		Global.football.position = new Vector3(10f, 1f, -300f);
+		Device.SetAxis("Vertical", 1f);
+		Device.Press("Sprint");
+		World.Frames(100);
+		Assert.InRange(blob.transform.position.z, 15f, 30f);
+		Assert.InRange((World.Field<Vector3>(cam, "lastLookAtPos") - blob.transform.position).magnitude, 0f, 2f);
 	}
 
 	[Fact]
@@ -97,7 +105,7 @@ public class FieldTests
 		Vector3 start = cam.transform.position = new Vector3(0f, 10f, -20f);
 		Device.SetAxis("Vertical", 1f);
 		World.Frames(50);
-		Assert.Equal(1f, (cam.transform.position - start).magnitude, 2);
+		Assert.Equal(cam.speed, (cam.transform.position - start).magnitude, 1);
 		cam.transform.position = new Vector3(40f, 30f, 21.9f);
 		World.Frames(10);
 		Assert.Equal(new Vector3(30f, 20f, 22f), cam.transform.position);

@@ -72,8 +72,11 @@ public class MenuTests
 
 		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Alpha", connectedPlayers = 3, playerLimit = 8, passwordProtected = true, ip = new[] { "127.0.0.5" }, port = 25700 });
 		MasterServer.hosts.Add(new HostData { gameType = "Other", gameName = "Elsewhere", ip = new[] { "127.0.0.6" } });
+		var natHost = new HostData { gameType = "BlobFoot", gameName = "Gamma", useNat = true, ip = new[] { "127.0.0.8" } };
+		MasterServer.hosts.Add(natHost);
 		World.Click("Refresh Servers");
 		Assert.Contains("*Alpha 3 / 8", Device.screen);
+		Assert.Contains("Gamma", Device.screen);
 		Assert.DoesNotContain("Elsewhere", Device.screen);
 
 		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Beta", connectedPlayers = 1, playerLimit = 4, ip = new[] { "127.0.0.7" }, port = 25701 });
@@ -88,6 +91,16 @@ public class MenuTests
 		Assert.Equal("127.0.0.5", Network.connectedTo);
 		Assert.Equal(25700, Network.connectedPort);
 		Assert.Equal("password", Network.connectPassword);
+
+		World.Reset();
+		Network.testStatus = ConnectionTesterStatus.PrivateIPNoNATPunchthrough;
+		World.Load("loader");
+		World.Click("Serverlist");
+		MasterServer.hosts.Add(natHost);
+		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Delta", ip = new[] { "127.0.0.9" } });
+		World.Click("Refresh Servers");
+		Assert.DoesNotContain("Gamma", Device.screen);
+		Assert.Contains("Delta", Device.screen);
 	}
 
 	[Fact]

@@ -154,7 +154,7 @@ static class World
 	}
 
 	/// <summary>
-	/// Runs an RPC of the object's view here, as the wire brings it from another peer.
+	/// Sends an RPC of the object's view to this peer itself, so its methods run here at once.
 	/// </summary>
 	public static void Rpc(Component c, string method, params object[] args)
 	{
