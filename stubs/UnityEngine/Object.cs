@@ -103,8 +103,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies the whole hierarchy with every component's fields; references into the copied
-		/// hierarchy point at the copies. The copies are awake when this returns.
+		/// Copies the whole hierarchy with its components (a script's public fields); references
+		/// into the copied hierarchy point at the copies. The copies are awake when this returns.
 		/// </summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
