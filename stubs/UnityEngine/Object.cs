@@ -162,7 +162,7 @@ namespace UnityEngine
 					{
 						f.SetValue(c, mapped);
 					}
-					else if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+					else if (value is Array array)
 					{
 						var copy = (Array) array.Clone();
 						for (int i = 0; i < copy.Length; i++)
@@ -213,9 +213,9 @@ namespace UnityEngine
 			{
 				bool was = isActive;
 				isActive = value;
-				foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().Where(b => value && !was && b.awoken && b.enabled).ToList())
+				if (value && !was)
 				{
-					PlayerLoop.Call(b, "OnEnable");
+					components.OfType<MonoBehaviour>().ToList().ForEach(PlayerLoop.OnEnable);
 				}
 			}
 		}
@@ -553,9 +553,9 @@ namespace UnityEngine
 			{
 				bool was = isEnabled;
 				isEnabled = value;
-				if (value && !was && this is MonoBehaviour b && b.awoken && gameObject.active)
+				if (value && !was && this is MonoBehaviour b)
 				{
-					PlayerLoop.Call(b, "OnEnable");
+					PlayerLoop.OnEnable(b);
 				}
 			}
 		}
@@ -592,15 +592,14 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A new instance, whose constructor gives the private fields their first values, with the
-		/// public fields taken from this one and arrays copied.
+		/// public fields taken from this one (Instantiate then copies the arrays).
 		/// </summary>
 		internal override Component Clone()
 		{
 			var b = (MonoBehaviour) Activator.CreateInstance(GetType());
 			foreach (FieldInfo f in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
-				object value = f.GetValue(this);
-				f.SetValue(b, value is Array array ? array.Clone() : value);
+				f.SetValue(b, f.GetValue(this));
 			}
 			b.enabled = enabled;
 			return b;

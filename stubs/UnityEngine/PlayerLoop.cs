@@ -117,10 +117,18 @@ namespace UnityEngine
 				b.awoken = true;
 				Call(b, "Awake");
 				Call(b, "Main");
-				if (b.enabled)
-				{
-					Call(b, "OnEnable");
-				}
+				OnEnable(b);
+			}
+		}
+
+		/// <summary>
+		/// Sends OnEnable to a script that is awake, enabled and on an active object.
+		/// </summary>
+		internal static void OnEnable(MonoBehaviour b)
+		{
+			if (b.awoken && b.enabled && b.gameObject.active)
+			{
+				Call(b, "OnEnable");
 			}
 		}
 

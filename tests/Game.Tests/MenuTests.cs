@@ -92,9 +92,7 @@ public class MenuTests
 		Assert.Equal(25700, Network.connectedPort);
 		Assert.Equal("password", Network.connectPassword);
 
-		World.Reset();
-		Network.testStatus = ConnectionTesterStatus.PrivateIPNoNATPunchthrough;
-		World.Load("loader");
+		Test(ConnectionTesterStatus.PrivateIPNoNATPunchthrough);
 		World.Click("Serverlist");
 		MasterServer.hosts.Add(natHost);
 		MasterServer.hosts.Add(new HostData { gameType = "BlobFoot", gameName = "Delta", ip = new[] { "127.0.0.9" } });
