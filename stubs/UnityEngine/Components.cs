@@ -232,10 +232,7 @@ namespace UnityEngine
 
 		public void CrossFade(string name, float fadeLength)
 		{
-			foreach (AnimationState s in states.Values)
-			{
-				s.start = -1f;
-			}
+			Stop();
 			states[name].start = Time.time;
 		}
 

@@ -25,16 +25,9 @@ public class CreatureTests
 		Assert.InRange((expected - actual).magnitude, 0f, 0.001f);
 	}
 
-	static T Make<T>(string name, Vector3 at) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.position = at;
-		return go.AddComponent<T>();
-	}
-
 	static Animation Clips(string name, params string[] clips)
 	{
-		var anim = Make<Animation>(name, Vector3.zero);
+		var anim = World.Add<Animation>(name, Vector3.zero);
 		foreach (string clip in clips)
 		{
 			anim.AddClip(new AnimationClip(clip, 0.5f), clip);
@@ -44,7 +37,7 @@ public class CreatureTests
 
 	static PathManager Path(GameObject target, params Vector3[] points)
 	{
-		var path = Make<PathManager>("path", Vector3.zero);
+		var path = World.Add<PathManager>("path", Vector3.zero);
 		for (int i = 0; i < points.Length; i++)
 		{
 			var point = new GameObject("Waypoint" + i);
@@ -91,8 +84,8 @@ public class CreatureTests
 	[Fact]
 	public void SonarSteersToItsTargetRunsAndIdlesOnceThere()
 	{
-		Transform goal = Make<BoxCollider>("goal", new Vector3(6f, 0f, 0f)).transform;
-		var heard = Make<Heard>("mover", Vector3.zero);
+		Transform goal = World.Add<BoxCollider>("goal", new Vector3(6f, 0f, 0f)).transform;
+		var heard = World.Add<Heard>("mover", Vector3.zero);
 		heard.gameObject.AddComponent<CharacterController>();
 		heard.gameObject.AddComponent<SonarMovement>().target = goal;
 		World.Frames(80);
@@ -103,7 +96,7 @@ public class CreatureTests
 	[Fact]
 	public void TiltedSonarCollidesWidensItsAnglesThenHalvesItsRay()
 	{
-		var heard = Make<Heard>("mover", Vector3.zero);
+		var heard = World.Add<Heard>("mover", Vector3.zero);
 		var sonar = heard.gameObject.AddComponent<SonarMovement>();
 		// Only the ground can block: any hit counts, and aimed at itself the sonar keeps the body's tilt.
 		sonar.useCharController = false;
@@ -130,7 +123,7 @@ public class CreatureTests
 		go.AddComponent<AudioSource>();
 		go.AddComponent<CharacterController>();
 		go.AddComponent<SonarMovement>();
-		Make<MeshRenderer>("mesh", Vector3.zero).transform.parent = box.transform;
+		World.Add<MeshRenderer>("mesh", Vector3.zero).transform.parent = box.transform;
 		var attack = go.AddComponent<fakeBoxAttack>();
 		attack.awakeSound = new AudioClip("awake", 1f);
 		attack.runSound = new AudioClip("run", 1f);
@@ -143,7 +136,7 @@ public class CreatureTests
 	[Fact]
 	public void BoxStandsUpChasesHurtsOnceAndDiesOnIdleOrSixthHit()
 	{
-		var player = Make<Heard>("Player", new Vector3(0f, 0f, 10f));
+		var player = World.Add<Heard>("Player", new Vector3(0f, 0f, 10f));
 		fakeBoxAttack box = Box();
 		World.Frames(1);
 		Assert.True(box.animation.IsPlaying("standup"));
@@ -179,7 +172,7 @@ public class CreatureTests
 
 	static NPC Npc(Vector3 at)
 	{
-		var npc = Make<NPC>("npc", at);
+		var npc = World.Add<NPC>("npc", at);
 		npc.gameObject.AddComponent<NetworkView>();
 		npc.bloodSplatter = PlayerLoop.Prefab(new GameObject("blood"));
 		return npc;
@@ -220,7 +213,7 @@ public class CreatureTests
 
 	static Transform Body(float y, float sync)
 	{
-		var gravity = Make<Gravity>("body", new Vector3(1f, y, 2f));
+		var gravity = World.Add<Gravity>("body", new Vector3(1f, y, 2f));
 		gravity.syncIntervall = sync;
 		return gravity.transform;
 	}
@@ -241,9 +234,9 @@ public class CreatureTests
 	[Fact]
 	public void GoRoundCirclesTheCentreStopsOnJumpAndThrowsBalls()
 	{
-		var round = Make<GoRound>("round", new Vector3(5f, 0f, 0f));
+		var round = World.Add<GoRound>("round", new Vector3(5f, 0f, 0f));
 		round.gameObject.AddComponent<CharacterController>();
-		round.rigidBodyBall = PlayerLoop.Prefab(Make<Rigidbody>("ball", Vector3.zero).gameObject);
+		round.rigidBodyBall = PlayerLoop.Prefab(World.Add<Rigidbody>("ball", Vector3.zero).gameObject);
 		World.Frames(50);
 		Vector3 p = round.transform.position;
 		Assert.Equal(5f, p.magnitude, 1);
@@ -263,7 +256,7 @@ public class CreatureTests
 	[Fact]
 	public void WalkerFallsLandsWalksWithTheAxesAndJumps()
 	{
-		var walker = Make<FPSWalker>("walker", new Vector3(0f, 2f, 0f)).transform;
+		var walker = World.Add<FPSWalker>("walker", new Vector3(0f, 2f, 0f)).transform;
 		walker.rotation = Quaternion.Euler(0f, 90f, 0f);
 		Device.SetAxis("Vertical", 1f);
 		World.Frames(10);

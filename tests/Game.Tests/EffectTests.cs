@@ -174,9 +174,7 @@ public class EffectTests
 		var cam = new GameObject("cam") { tag = "MainCamera" };
 		cam.AddComponent<Camera>();
 		cam.transform.position = new Vector3(3f, 4f, -5f);
-		var plane = new GameObject("plane");
-		plane.transform.position = new Vector3(1f, 0f, 1f);
-		plane.AddComponent<BillboardPlaneMainCamera>();
+		var plane = World.Add<BillboardPlaneMainCamera>("plane", new Vector3(1f, 0f, 1f));
 		World.Frames(50);
 		Near(new Vector3(-1f, 0f, 0f), spin.transform.up);
 		Near(new Vector3(0f, 0.2588f, 0.9659f), spin.transform.forward);

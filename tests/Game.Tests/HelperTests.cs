@@ -10,28 +10,21 @@ public class HelperTests
 		World.Reset();
 	}
 
-	static T Add<T>(string name, Vector3 position) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.position = position;
-		return go.AddComponent<T>();
-	}
-
 	[Fact]
 	public void CamerasEaseTowardsTheirTargetAndFollowersStickToIt()
 	{
 		var target = new GameObject("target").transform;
 		target.position = new Vector3(10f, 0f, 0f);
 		target.eulerAngles = new Vector3(0f, 90f, 0f);
-		var cam = Add<SmoothFollow>("cam", new Vector3(0f, 0f, -10f));
+		var cam = World.Add<SmoothFollow>("cam", new Vector3(0f, 0f, -10f));
 		cam.target = target;
-		var smooth = Add<SmoothLookAt>("smooth", Vector3.zero);
+		var smooth = World.Add<SmoothLookAt>("smooth", Vector3.zero);
 		smooth.gameObject.AddComponent<Rigidbody>();
 		smooth.target = target;
-		var sharp = Add<SmoothLookAt>("sharp", Vector3.zero);
+		var sharp = World.Add<SmoothLookAt>("sharp", Vector3.zero);
 		sharp.target = target;
 		sharp.smooth = false;
-		var follow = Add<Follow>("follow", Vector3.zero);
+		var follow = World.Add<Follow>("follow", Vector3.zero);
 		follow.followObj = target;
 		follow.offset = new Vector3(0f, 1f, 0f);
 		World.Frames(1);
@@ -59,8 +52,8 @@ public class HelperTests
 	{
 		Global.football = new GameObject("ball").transform;
 		Global.football.position = new Vector3(10f, 0f, 0f);
-		var facer = Add<YLookAtBall>("facer", Vector3.zero);
-		var mouse = Add<MouseAngle>("mouse", Vector3.zero);
+		var facer = World.Add<YLookAtBall>("facer", Vector3.zero);
+		var mouse = World.Add<MouseAngle>("mouse", Vector3.zero);
 		Device.SetMouse(new Vector3(800f, 300f, 0f));
 		World.Frames(1);
 		Assert.Equal(7.2f, facer.transform.eulerAngles.y, 2);
@@ -75,26 +68,26 @@ public class HelperTests
 	[Fact]
 	public void GuiAlignersPlaceTextsAndTexturesAndFrameCountShowsTheRate()
 	{
-		var bl = Add<GUIText>("bl", Vector3.zero);
+		var bl = World.Add<GUIText>("bl", Vector3.zero);
 		var blAlign = bl.gameObject.AddComponent<AlignGuiTextBL>();
 		blAlign.topX = 15;
 		blAlign.topY = 25;
 		blAlign.color = Color.red;
-		var tl = Add<GUIText>("tl", Vector3.zero);
+		var tl = World.Add<GUIText>("tl", Vector3.zero);
 		var tlAlign = tl.gameObject.AddComponent<AlignGuiTextTL>();
 		tlAlign.topX = 15;
 		tlAlign.topY = 25;
-		var bc = Add<GUITexture>("bc", Vector3.zero);
+		var bc = World.Add<GUITexture>("bc", Vector3.zero);
 		bc.texture = new Texture2D(200, 50);
 		var bcAlign = bc.gameObject.AddComponent<AlignGuiTextureBC>();
 		bcAlign.bottomX = 10;
 		bcAlign.bottomY = 60;
-		var tr = Add<GUITexture>("tr", Vector3.zero);
+		var tr = World.Add<GUITexture>("tr", Vector3.zero);
 		tr.texture = new Texture2D(64, 32);
 		var trAlign = tr.gameObject.AddComponent<AlignGuiTextureTL>();
 		trAlign.topX = 5;
 		trAlign.topY = 10;
-		var fps = Add<GUIText>("fps", Vector3.zero);
+		var fps = World.Add<GUIText>("fps", Vector3.zero);
 		fps.gameObject.AddComponent<FrameCount>();
 		World.Frames(1);
 		void Check()
@@ -129,18 +122,18 @@ public class HelperTests
 	[Fact]
 	public void SceneSettingsApplyOnTheMainCameraAndDedicatedServersDropObjects()
 	{
-		var main = Add<SceneRenderSettings>("cam", Vector3.zero);
+		var main = World.Add<SceneRenderSettings>("cam", Vector3.zero);
 		main.tag = "MainCamera";
 		main.fog = true;
 		main.fogColor = Color.red;
-		var other = Add<SceneRenderSettings>("other", Vector3.zero);
+		var other = World.Add<SceneRenderSettings>("other", Vector3.zero);
 		other.fogDensity = 0.9f;
 		RenderSettings.fog = false;
 		RenderSettings.fogColor = Color.green;
 		RenderSettings.fogDensity = 0.2f;
 		RenderSettings.flareStrength = 0.7f;
 		var kept = new GameObject("kept");
-		Add<DestroyOnDedicatedServer>("client", Vector3.zero).objsToDestroy = new[] { kept, null };
+		World.Add<DestroyOnDedicatedServer>("client", Vector3.zero).objsToDestroy = new[] { kept, null };
 		World.Frames(1);
 		Assert.True(main.camera);
 		Assert.True(RenderSettings.fog);
@@ -159,7 +152,7 @@ public class HelperTests
 
 		MasterServer.dedicatedServer = true;
 		var dropped = new GameObject("dropped");
-		Add<DestroyOnDedicatedServer>("server", Vector3.zero).objsToDestroy = new[] { null, dropped };
+		World.Add<DestroyOnDedicatedServer>("server", Vector3.zero).objsToDestroy = new[] { null, dropped };
 		World.Frames(1);
 		Assert.True(dropped == null);
 		Assert.True(kept);
@@ -173,7 +166,7 @@ public class HelperTests
 		var old = new Texture2D(8, 8);
 		StreamedTexture Screen(string url, int width)
 		{
-			var s = Add<MeshRenderer>("screen", Vector3.zero).gameObject.AddComponent<StreamedTexture>();
+			var s = World.Add<MeshRenderer>("screen", Vector3.zero).gameObject.AddComponent<StreamedTexture>();
 			s.renderer.material = new Material { mainTexture = old };
 			s.url = url;
 			s.wid = width;

@@ -104,6 +104,16 @@ static class World
 		return ball;
 	}
 
+	/// <summary>
+	/// A new object at the position with one component.
+	/// </summary>
+	public static T Add<T>(string name, Vector3 position) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.position = position;
+		return go.AddComponent<T>();
+	}
+
 	public static T Find<T>() where T : Object
 	{
 		return (T) Object.FindObjectOfType(typeof(T));
