@@ -206,9 +206,10 @@ public class Chat : UnityEngine.MonoBehaviour {
         chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_UNKNOWNCOMMAND"), commandName));
     }
     [UnityEngine.RPC]
-    public void AdminLogin(string pw, UnityEngine.NetworkPlayer wannabeAdmin) {
+    public void AdminLogin(string pw, UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         string str = null;
-        if (pw == Global.adminPassword) {
+        if (pw.ToLower() == Global.adminPassword.ToLower()) {
             cPlayer cPlayer = null;
             for (int i = 0; i < Global.playersArray.length; i++) {
                 cPlayer = (cPlayer)Global.playersArray[i];
@@ -224,7 +225,8 @@ public class Chat : UnityEngine.MonoBehaviour {
         networkView.RPC("AddChatEntry", wannabeAdmin, str);
     }
     [UnityEngine.RPC]
-    public void Restart(UnityEngine.NetworkPlayer wannabeAdmin) {
+    public void Restart(UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         Chat chat = this;
         if (chat.IsAdmin(wannabeAdmin)) {
             Global.restartFlag = true;
@@ -233,7 +235,8 @@ public class Chat : UnityEngine.MonoBehaviour {
         }
     }
     [UnityEngine.RPC]
-    public void RestartServer(UnityEngine.NetworkPlayer wannabeAdmin) {
+    public void RestartServer(UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         Chat chat = this;
         if (chat.IsAdmin(wannabeAdmin)) {
             Global.restartServerFlag = true;
@@ -242,7 +245,8 @@ public class Chat : UnityEngine.MonoBehaviour {
         }
     }
     [UnityEngine.RPC]
-    public void SetPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW) {
+    public void SetPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         Chat chat = this;
         if (chat.IsAdmin(wannabeAdmin)) {
             UnityEngine.Network.incomingPassword = newPW.ToLower();
@@ -251,7 +255,8 @@ public class Chat : UnityEngine.MonoBehaviour {
         }
     }
     [UnityEngine.RPC]
-    public void SetAdminPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW) {
+    public void SetAdminPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         Chat chat = this;
         if (chat.IsAdmin(wannabeAdmin)) {
             Global.adminPassword = newPW.ToLower();
@@ -260,7 +265,8 @@ public class Chat : UnityEngine.MonoBehaviour {
         }
     }
     [UnityEngine.RPC]
-    public void KickPlayer(string name, UnityEngine.NetworkPlayer wannabeAdmin) {
+    public void KickPlayer(string name, UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
+        wannabeAdmin = info.sender;
         Chat chat = this;
         if (chat.IsAdmin(wannabeAdmin)) {
             chat.KickPlayer(name);

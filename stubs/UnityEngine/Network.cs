@@ -110,11 +110,18 @@ namespace UnityEngine
 			{
 				Network.sent.Add(new RPCCall { view = this, method = name, target = target, args = args });
 			}
-			if (!here)
+			if (here)
 			{
-				return;
+				Receive(Network.player, name, args);
 			}
-			var info = new NetworkMessageInfo { sender = Network.player, timestamp = Network.time };
+		}
+
+		/// <summary>
+		/// Runs an RPC that the peer sender sent to this view.
+		/// </summary>
+		public void Receive(NetworkPlayer sender, string name, object[] args)
+		{
+			var info = new NetworkMessageInfo { sender = sender, timestamp = Network.time };
 			foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToList())
 			{
 				foreach (MethodInfo m in PlayerLoop.Methods(b.GetType(), name).Where(m => m.IsDefined(typeof(RPC))))

@@ -24,6 +24,11 @@ public class ChatTests
 		get { return Device.screen.Split('\n').Where(l => l.StartsWith("#") || l.StartsWith("line ") || l.Contains(":  ")).Distinct().ToArray(); }
 	}
 
+	static void From(NetworkPlayer sender, string method, params object[] args)
+	{
+		World.Find<Chat>().networkView.Receive(sender, method, args);
+	}
+
 	static string[] SentTo(NetworkPlayer p)
 	{
 		return Network.sent.Where(c => c.method == "AddChatEntry" && c.target.Equals(p)).Select(c => (string) c.args[0]).ToArray();
@@ -99,24 +104,32 @@ public class ChatTests
 	public void ServerChecksAdmins()
 	{
 		World.Stadium(true);
-		Chat chat = World.Find<Chat>();
+		NetworkPlayer other = new NetworkPlayer(2);
 		World.Rpc(World.Find<InGameMenu>(), "JoinTeam", rival, "Rival", 3);
-		World.Rpc(chat, "Restart", rival);
-		World.Rpc(chat, "SetPW", rival, "XyZ");
+		World.Rpc(World.Find<InGameMenu>(), "JoinTeam", other, "Other", 4);
+		From(rival, "Restart", rival);
+		From(rival, "SetPW", rival, "XyZ");
 		Assert.False(Global.restartFlag);
 		Assert.Equal("", Network.incomingPassword);
-		World.Rpc(chat, "AdminLogin", "wrong", rival);
-		World.Rpc(chat, "AdminLogin", "change me", rival);
+		From(rival, "AdminLogin", "wrong", rival);
+		From(rival, "AdminLogin", "change me", rival);
 		Assert.Equal(new[] { "# You are not an admin. Login with '/adminpw password.'", "# You are not an admin. Login with '/adminpw password.'", "# Wrong admin password.", "# You are admin now. Enter '/help' for a list of admin commands." }, SentTo(rival));
 
-		World.Rpc(chat, "SetPW", rival, "XyZ");
-		World.Rpc(chat, "SetAdminPW", rival, "Boss");
-		World.Rpc(chat, "Restart", rival);
-		World.Rpc(chat, "RestartServer", rival);
+		From(other, "Restart", rival);
+		From(other, "KickPlayer", "Rival", rival);
+		Assert.False(Global.restartFlag);
+		Assert.Equal(2, SentTo(other).Length);
+
+		From(rival, "SetPW", rival, "XyZ");
+		From(rival, "SetAdminPW", rival, "Boss");
+		From(rival, "Restart", rival);
+		From(rival, "RestartServer", rival);
 		Assert.Equal("xyz", Network.incomingPassword);
 		Assert.Equal("boss", Global.adminPassword);
 		Assert.True(Global.restartFlag && Global.restartServerFlag);
-		World.Rpc(chat, "KickPlayer", "Rival", rival);
-		Assert.Equal(0, Global.playersArray.length);
+		From(other, "AdminLogin", "Boss", other);
+		Assert.Equal("# You are admin now. Enter '/help' for a list of admin commands.", SentTo(other).Last());
+		From(rival, "KickPlayer", "Rival", rival);
+		Assert.Equal(new[] { "Other" }, Global.playersArray.Cast<cPlayer>().Select(p => p.name));
 	}
 }
