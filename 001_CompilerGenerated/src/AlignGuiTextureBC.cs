@@ -22,8 +22,8 @@ public class AlignGuiTextureBC : MonoBehaviour
 			// 1024 and texture 200 give 412 to 612. Integer halves drop a pixel on odd sizes.
 			rect2.xMin = checked(Screen.width / 2 + this.bottomX - this.gui.texture.width / 2);
 			rect2.xMax = checked(Screen.width / 2 + this.bottomX + this.gui.texture.width / 2);
-			rect2.yMin = checked(this.bottomY - this.gui.texture.height);
-			rect2.yMax = this.bottomY;
+			rect2.yMin = this.bottomY;
+			rect2.yMax = checked(this.bottomY + this.gui.texture.height);
 			this.gui.pixelInset = rect2;
 		}
 	}

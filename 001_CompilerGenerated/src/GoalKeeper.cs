@@ -94,9 +94,9 @@ public class GoalKeeper : MonoBehaviour {
 	   				factor = 0.0f;
 	   			
 	   			
-				// Averages ball z with the velocity offset, so the keeper aims about halfway
+				// Adds half the velocity offset to the ball's z, so the keeper aims a little
 				// towards where the ball is heading rather than where it is.
-				posZ = (targetPos.z + (Global.ballVelocity * factor).z) * 0.5f; 
+				posZ = targetPos.z + (Global.ballVelocity * factor).z * 0.5f; 
 	   		}
 	   		else
 	   			posZ = targetPos.z; 

@@ -15,7 +15,7 @@ public class MouseAngle : MonoBehaviour
 	{
 		this.res = Screen.currentResolution;
 		// The midpoint lies in the XZ plane, so the cursor offset becomes a horizontal direction.
-		Vector3 vector = new Vector3(this.res.width * 0.5f, 0f, this.res.height * 0.5f);
+		Vector3 vector = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
 		this.screenMiddle = vector;
 	}
 
@@ -25,7 +25,7 @@ public class MouseAngle : MonoBehaviour
 		if (!RuntimeServices.EqualityOperator(this.res, Screen.currentResolution))
 		{
 			this.res = Screen.currentResolution;
-			Vector3 vector = new Vector3(this.res.width * 0.5f, 0f, this.res.height * 0.5f);
+			Vector3 vector = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
 			this.screenMiddle = vector;
 		}
 		this.mousePos = new Vector3(Input.mousePosition.x, 0f, Input.mousePosition.y);

@@ -283,9 +283,12 @@ namespace UnityEngine
 		public const int width = 800;
 		public const int height = 600;
 
+		/// <summary>
+		/// The desktop's resolution; the game runs in a smaller window of width x height.
+		/// </summary>
 		public static Resolution currentResolution
 		{
-			get { return new Resolution { width = width, height = height }; }
+			get { return new Resolution { width = 1280, height = 1024 }; }
 		}
 	}
 

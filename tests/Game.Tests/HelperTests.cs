@@ -94,7 +94,7 @@ public class HelperTests
 		{
 			Assert.Equal(new Vector2 { x = 15f, y = 25f }, bl.pixelOffset);
 			Assert.Equal(new Vector2 { x = 15f, y = 575f }, tl.pixelOffset);
-			Assert.Equal(new Rect(310f, 10f, 200f, 50f), bc.pixelInset);
+			Assert.Equal(new Rect(310f, 60f, 200f, 50f), bc.pixelInset);
 		}
 		Check();
 		Assert.Equal(Color.red, bl.material.color);

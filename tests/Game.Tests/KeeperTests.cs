@@ -108,6 +108,10 @@ public class KeeperTests
 		Ball(-15f, 0.4f, 2f);
 		World.Frames(30);
 		Assert.Equal(new Vector3(-25f + 0.375f * 0.375f, 0f, 2f), t.position, new VectorComparer());
+		Ball(-15f, 0.4f, 2f);
+		Global.football.rigidbody.velocity = new Vector3(-1f, 0f, 0f);
+		World.Frames(10);
+		Assert.Equal(2f, t.position.z, 2);
 		Ball(-15f, 0.4f, 9f);
 		World.Frames(30);
 		Assert.Equal(new Vector3(-25f, 0f, 3.2f), t.position, new VectorComparer());
