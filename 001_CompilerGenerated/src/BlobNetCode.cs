@@ -317,7 +317,7 @@ public class BlobNetCode : MonoBehaviour
 					{
 						Debug.Log("### HIGH AVG. SPEED ### playername: " + transform.name + " - avgspeed: " + num9);
 					}
-					nextSpeedHackCeckTime = Time.time + speedHackCheckIntervall;
+					nextSpeedHackCeckTime = runTime + speedHackCheckIntervall;
 				}
 			}
 			lastFramePos = position2;

@@ -241,7 +241,7 @@ public class FootballBehaviour : MonoBehaviour {
 			shootTime = info.timestamp;
 			p = GetPlayer(info.sender);
 		}
-		if ((shootForce) > 900) Debug.Log("### HIGH SHOOT FORCE ### playername: " + p.transform.name + " - shootForce: " + shootForce);
+		if ((shootForce) > 900 && p != null) Debug.Log("### HIGH SHOOT FORCE ### playername: " + p.transform.name + " - shootForce: " + shootForce);
 		if (p != null)
 		{
 			bool proceed = true;

@@ -101,12 +101,13 @@ if (!(SectionExists(thisLine))) {
 currentSection = AddSection(thisLine);
 }
 else {
-// Only the first occurrence of a section name creates the section.
+// Only the first occurrence of a section name creates the section; the keys after a repeat go into it.
 UnityEngine.Debug.Log("Duplicate section " + thisLine + " in ini!");
+currentSection = AddSection(thisLine);
 }
 }
 else {
-if ((GetIniLineType(thisLine) == iniLineType.keyValue)) {
+if ((GetIniLineType(thisLine) == iniLineType.keyValue) && currentSection != null && thisLine.Contains("=")) {
 // The text before the first '=' is the key and the text after it is the value, so "volume=80"
 // stores volume as 80.
 string[] split = ((string)(thisLine)).Split(new char[] {

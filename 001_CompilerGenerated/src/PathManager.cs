@@ -64,6 +64,8 @@ public class PathManager : UnityEngine.MonoBehaviour
 		curWP = 0;
 		if (!beamToFirstPoint)
 		{
+			yOnLastWP = target.transform.position.y;
+			distToNextWP = UnityEngine.Vector3.Distance(target.transform.position, children[curWP].position);
 			return;
 		}
 		if (!ignoreY)

@@ -71,11 +71,13 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 	public void Start()
 	{
 		this.sonar = (SonarMovement)this.GetComponent(typeof(SonarMovement));
-		this.target = UnityEngine.GameObject.Find("/Player").transform;
+		UnityEngine.GameObject player = UnityEngine.GameObject.Find("/Player");
+		this.target = player != null ? player.transform : null;
 		if (!this.target) 
 		{
 			UnityEngine.Debug.Log("couldnt find player in scene");
 			UnityEngine.Object.Destroy(this);
+			return;
 		}
 		this.startRot = base.transform.rotation;
 		UnityEngine.Vector3 dir = this.target.position - base.transform.position;

@@ -62,6 +62,8 @@ public class iniManager : MonoBehaviour
 		foo.WriteValue("Global", "chatLineTimeout", Global.chatLineTimeout);
 		foo.WriteValue("Global", "language", Global.language);
 		foo.WriteValue("Global", "aimassistance", Global.aimhelp);
+		foo.WriteValue("Global", "masterServerIp", Global.masterServerIp);
+		foo.WriteValue("Global", "masterServerPort", Global.masterServerPort);
 		foo.WriteValue("Server", "sendRate", (int) Network.sendRate);
 		foo.WriteValue("Server", "maxPlayers", Global.maxPlayers);
 		foo.WriteValue("Server", "dedicated", Global.dedicated);

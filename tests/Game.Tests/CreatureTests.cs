@@ -74,6 +74,12 @@ public class CreatureTests
 		path.OnDrawGizmos();
 		Assert.Equal(2, Gizmos.drawn.Count(g => g.EndsWith("waypoint.png")));
 
+		var free = Path(new GameObject("free"), top);
+		free.beamToFirstPoint = false;
+		free.ignoreY = false;
+		World.Frames(2);
+		Assert.InRange(free.target.transform.position.y, 0.004f, 0.006f);
+
 		var last = Path(new GameObject("last"), new Vector3(3f, 0f, 0f));
 		last.loopPath = false;
 		last.delPathFinderOnEnd = true;

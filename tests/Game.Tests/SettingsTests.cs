@@ -35,14 +35,19 @@ public class SettingsTests
 		Global.playerName = "Keeper";
 		Global.volume = 40;
 		Global.instantStart = true;
+		Global.masterServerIp = "localhost";
+		Global.masterServerPort = 23466;
 		iniManager.SaveIni();
 		Global.playerName = "x";
 		Global.volume = 0;
 		Global.instantStart = false;
+		Global.masterServerIp = "";
+		Global.masterServerPort = 0;
 		iniManager.LoadIni();
 		Assert.Equal("Keeper", Global.playerName);
 		Assert.Equal(40, Global.volume);
 		Assert.True(Global.instantStart);
+		Assert.Equal("localhost:23466", Global.masterServerIp + ":" + Global.masterServerPort);
 	}
 
 	[Fact]
@@ -51,7 +56,7 @@ public class SettingsTests
 		File.WriteAllText(folder + "/rules.ini", "; a comment\n\n[A]\nkey=1\nkey=2\n  ; indented comment\n[B]\nname=first\n[A]\nother=3\n");
 		var ini = new INIFile(folder + "/rules.ini");
 		Assert.Equal(2, ini.ReadValue("A", "key", 0));
-		Assert.Equal(0, ini.ReadValue("A", "other", 0));
+		Assert.Equal(3, ini.ReadValue("A", "other", 0));
 		Assert.Equal("first", ini.ReadValue("B", "name", "none"));
 		Assert.Equal("none", ini.ReadValue("B", "missing", "none"));
 		Assert.Equal("none", ini.ReadValue("C", "name", "none"));
