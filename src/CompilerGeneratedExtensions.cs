@@ -9,13 +9,13 @@ public sealed class CompilerGeneratedExtensions
 	/// state.
 	/// </summary>
 	[Boo.Lang.ExtensionAttribute()]
-	public static System.IAsyncResult BeginInvoke(CompilerGenerated.ad @self, System.AsyncCallback callback)
+	public static System.IAsyncResult BeginInvoke(CompilerGenerated.WindowCallable @self, System.AsyncCallback callback)
 	{
 		return @self.BeginInvoke(callback, null);
 	}
 
 	[Boo.Lang.ExtensionAttribute()]
-	public static System.IAsyncResult BeginInvoke(CompilerGenerated.ad @self)
+	public static System.IAsyncResult BeginInvoke(CompilerGenerated.WindowCallable @self)
 	{
 		return @self.BeginInvoke(null, null);
 	}

@@ -3,9 +3,9 @@ namespace CompilerGenerated
 	[System.Serializable]
 	internal sealed class WindowFunctionAdapter
 	{
-		protected ad callable;
+		protected WindowCallable callable;
 
-		public WindowFunctionAdapter(ad from)
+		public WindowFunctionAdapter(WindowCallable from)
 		{
 			callable = from;
 		}
@@ -18,7 +18,7 @@ namespace CompilerGenerated
 			callable.Invoke();
 		}
 
-		public static UnityEngine.GUI.WindowFunction Adapt(ad from)
+		public static UnityEngine.GUI.WindowFunction Adapt(WindowCallable from)
 		{
 			return new UnityEngine.GUI.WindowFunction(new WindowFunctionAdapter(from).Invoke);
 		}

@@ -164,7 +164,7 @@ public class KeeperTests
 		Assert.False(blob.animation.isPlaying);
 		Assert.Equal(Yaw(t.position, Global.football.position), t.eulerAngles.y, 1.0);
 
-		var referee = Figure(new Vector3(5f, 0f, 3f), 0f).AddComponent<d>();
+		var referee = Figure(new Vector3(5f, 0f, 3f), 0f).AddComponent<RefereeFollowBall>();
 		referee.whistlePrefab = PlayerLoop.Prefab(new GameObject("whistle"));
 		referee.clothPrefab = PlayerLoop.Prefab(new GameObject("cloth"));
 		Ball(5f, 0f, 0f);

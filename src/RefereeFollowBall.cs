@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 /// after Whistle.
 /// </summary>
 [Serializable]
-public class d : UnityEngine.MonoBehaviour
+public class RefereeFollowBall : UnityEngine.MonoBehaviour
 {
 	public UnityEngine.GameObject whistlePrefab;
 
@@ -48,7 +48,7 @@ public class d : UnityEngine.MonoBehaviour
 
 	private float curJumpProgress;
 
-	public d()
+	public RefereeFollowBall()
 	{
 		this.distToBall = 10f;
 		this.distTolerance = 2f;
