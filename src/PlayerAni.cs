@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerAni : MonoBehaviour
 {
-	public PlayerAni() //build-in constructor
+	public PlayerAni()
 	{
 	}
 

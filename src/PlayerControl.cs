@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerControl : MonoBehaviour
 {
-	public PlayerControl() //build-in constructor
+	public PlayerControl()
 	{
 	}
 

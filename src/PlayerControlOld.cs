@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerControlOld : MonoBehaviour
 {
-	public PlayerControlOld() //build-in constructor
+	public PlayerControlOld()
 	{
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerNetCode : MonoBehaviour
 {
-	public PlayerNetCode() //build-in constructor
+	public PlayerNetCode()
 	{
 	}
 

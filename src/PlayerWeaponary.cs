@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class PlayerWeaponary : MonoBehaviour
 {
-	public PlayerWeaponary() //build-in constructor
+	public PlayerWeaponary()
 	{
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class i : MonoBehaviour
 {
-	public i() //build-in constructor
+	public i()
 	{
 	}
 

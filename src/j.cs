@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class j : MonoBehaviour
 {
-	public j() //build-in constructor
+	public j()
 	{
 	}
 
