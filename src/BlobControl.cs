@@ -137,7 +137,7 @@ public class BlobControl : UnityEngine.MonoBehaviour
 		{
 			if (this.curFitness < 100f) 
 			{
-				this.curFitness += this.fitnessRecovery * (float)delta;
+				this.curFitness += this.fitnessRecovery * delta;
 			}
 			else
 			{
@@ -166,7 +166,7 @@ public class BlobControl : UnityEngine.MonoBehaviour
 			// Measured from a point slightly in front of and above the feet; a shot needs the ball
 			// within distToBall and slower than maxBallVel.
 			distanceToBall = Global.football.position - (base.transform.position + base.transform.forward * 0.25F + base.transform.up * 0.2F);
-			validShot = distanceToBall.sqrMagnitude < (float)(this.distToBall * this.distToBall) && Global.ballVelocity.sqrMagnitude < (float)(this.maxBallVel * this.maxBallVel);
+			validShot = distanceToBall.sqrMagnitude < this.distToBall * this.distToBall && Global.ballVelocity.sqrMagnitude < this.maxBallVel * this.maxBallVel;
 		}
 		// These comparisons depend on the ordinal order of ePlayerState: a lower state can be
 		// replaced by a higher-priority one.
@@ -271,7 +271,7 @@ public class BlobControl : UnityEngine.MonoBehaviour
 
 	public void idle()
 	{
-		float deltaTime = (float)UnityEngine.Time.deltaTime;
+		float deltaTime = UnityEngine.Time.deltaTime;
 		this.controller.Move(UnityEngine.Vector3.up * (this.gravity * -1) * deltaTime);
 	}
 
@@ -284,11 +284,11 @@ public class BlobControl : UnityEngine.MonoBehaviour
 			this.playerState = ePlayerState.undefined;
 			return;
 		}
-		if (Global.ballVelocity.sqrMagnitude < (float)(this.maxBallVel * this.maxBallVel) && distanceToBall.sqrMagnitude < (float)(this.dribbleDistToBall * this.dribbleDistToBall) && this.shadowPlane && UnityEngine.Time.time > this.nextDribbleTime && !UnityEngine.Input.GetButton("Fire1") && !UnityEngine.Input.GetButton("Fire2")) 
+		if (Global.ballVelocity.sqrMagnitude < this.maxBallVel * this.maxBallVel && distanceToBall.sqrMagnitude < this.dribbleDistToBall * this.dribbleDistToBall && this.shadowPlane && UnityEngine.Time.time > this.nextDribbleTime && !UnityEngine.Input.GetButton("Fire1") && !UnityEngine.Input.GetButton("Fire2")) 
 		{
 			this.dribble();
 		}
-		float deltaTime = (float)UnityEngine.Time.deltaTime;
+		float deltaTime = UnityEngine.Time.deltaTime;
 		float curSpeed = this.speed;
 		// Sprinting costs 33 stamina per second and needs at least one frame's cost left.
 		if (UnityEngine.Input.GetButton("Sprint") && this.curFitness > this.sprintFitnessCost * deltaTime) 
@@ -332,10 +332,10 @@ public class BlobControl : UnityEngine.MonoBehaviour
 			this.gravityVelocity = 1;
 		}
 		float[] sinTable = FastSinTable.sinTable;
-		float dist = ((float)sinTable[RuntimeServices.NormalizeArrayIndex(sinTable, (int)(this.gravityVelocity * 180))] * this.jumpHeight);
+		float dist = (sinTable[RuntimeServices.NormalizeArrayIndex(sinTable, (int)(this.gravityVelocity * 180))] * this.jumpHeight);
 		// Only the change in height since the last frame is applied, because Move takes a relative
 		// offset.
-		this.controller.Move(this.moveDir.normalized * forwardSpeed + new UnityEngine.Vector3((float)(0), dist - this.curJumpDist, (float)(0)));
+		this.controller.Move(this.moveDir.normalized * forwardSpeed + new UnityEngine.Vector3(0f, dist - this.curJumpDist, 0f));
 		this.curJumpDist = dist;
 		if (this.curJumpDist < 0.1f && this.gravityVelocity == 1) 
 		{
@@ -346,8 +346,8 @@ public class BlobControl : UnityEngine.MonoBehaviour
 		if (Global.football && UnityEngine.Time.time > this.nextShootTime) 
 		{
 			// The header test is measured from about head height, two units up.
-			UnityEngine.Vector3 primaryTarget = Global.football.position - (base.transform.position + base.transform.forward * 0.25F + base.transform.up * (float)2);
-			if (primaryTarget.sqrMagnitude < (float)(this.headerDistToBall * this.headerDistToBall)) 
+			UnityEngine.Vector3 primaryTarget = Global.football.position - (base.transform.position + base.transform.forward * 0.25F + base.transform.up * 2f);
+			if (primaryTarget.sqrMagnitude < this.headerDistToBall * this.headerDistToBall) 
 			{
 				float vertAim = RandomInt.Range(0.1F, 1.5F - this.shootAccurancy);
 				UnityEngine.Vector3 dir = (this.shadowPlane.position + this.shadowPlane.forward + UnityEngine.Vector3.up * vertAim) - this.shadowPlane.position;

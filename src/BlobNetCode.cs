@@ -75,8 +75,7 @@ public class BlobNetCode : MonoBehaviour
 		// Fills every slot so LateUpdate can read bufferedState[0] before any state has arrived.
 		for (i = 0; i < bufferedState.Length; i++)
 		{
-			BlobNetworkState[] array = bufferedState;
-			array[i] = new BlobNetworkState();
+			bufferedState[i] = new BlobNetworkState();
 		}
 	}
 
@@ -105,20 +104,20 @@ public class BlobNetCode : MonoBehaviour
 		{
 			blobControl.enabled = true;
 			arrow.renderer.material = shadowWithArrowMat;
-			CamFollow component = (CamFollow)((GameObject.Find("_MainCamera").transform.GetComponent("CamFollow") as CamFollow));
-			component.target = transform;
+			CamFollow camFollow = GameObject.Find("_MainCamera").transform.GetComponent("CamFollow") as CamFollow;
+			camFollow.target = transform;
 		}
 		else
 		{
 			blobControl.enabled = false;
-			GameObject gameObject2 = new GameObject();
-			gameObject2.name = "collider";
-			colliderAsChildCollider = (CapsuleCollider)gameObject2.AddComponent(typeof(CapsuleCollider));
+			GameObject colliderObject = new GameObject();
+			colliderObject.name = "collider";
+			colliderAsChildCollider = (CapsuleCollider)colliderObject.AddComponent(typeof(CapsuleCollider));
 			colliderAsChildCollider.radius = charCon.radius;
 			colliderAsChildCollider.height = charCon.height;
 			colliderAsChildCollider.center = charCon.center;
-			gameObject2.transform.parent = transform;
-			colliderAsChild = gameObject2.transform;
+			colliderObject.transform.parent = transform;
+			colliderAsChild = colliderObject.transform;
 			// Radius, height and center are copied before the controller is destroyed.
 			Destroy(charCon);
 		}
@@ -154,17 +153,17 @@ public class BlobNetCode : MonoBehaviour
 	{
 		isZombieFlag = false;
 		int i;
-		cPlayer cPlayer2;
+		cPlayer player;
 		// Only the server keeps the player list's transform in step with this blob.
 		if (Network.isServer)
 		{
 			i = 0;
 			while (i < Global.playersArray.length)
 			{
-				cPlayer2 = (cPlayer)Global.playersArray[i];
-				if (cPlayer2.netPlayer == networkView.owner)
+				player = (cPlayer)Global.playersArray[i];
+				if (player.netPlayer == networkView.owner)
 				{
-					cPlayer2.transform = transform;
+					player.transform = transform;
 				}
 				i++;
 			}
@@ -207,41 +206,36 @@ public class BlobNetCode : MonoBehaviour
 	{
 		if (!networkView.isMine)
 		{
-			double num = Network.time;
 			// Remote blobs are drawn Global.interpolation milliseconds in the past, so there are
 			// usually two received states around the drawn time.
-			double num2 = num - (double)(Global.interpolation * 0.001f);
-			if (bufferedState[0].timestamp > num2)
+			double renderTime = Network.time - Global.interpolation * 0.001f;
+			if (bufferedState[0].timestamp > renderTime)
 			{
 				for (int i = 0; i < networkStatesCount; i++)
 				{
-					BlobNetworkState[] array = bufferedState;
 					// Finds the first state at or before the target time and blends towards the
 					// newer one before it. If none is old enough, the oldest state is used.
-					if (array[i].timestamp <= num2 || i == networkStatesCount - 1)
+					if (bufferedState[i].timestamp <= renderTime || i == networkStatesCount - 1)
 					{
-						BlobNetworkState blobNetworkState = new BlobNetworkState();
-						BlobNetworkState[] array2 = bufferedState;
-						blobNetworkState = array2[Mathf.Max(i - 1, 0)];
-						BlobNetworkState blobNetworkState2 = default(BlobNetworkState);
-						blobNetworkState2 = bufferedState[i];
-						double num3 = blobNetworkState.timestamp - blobNetworkState2.timestamp;
+						BlobNetworkState newerState = bufferedState[Mathf.Max(i - 1, 0)];
+						BlobNetworkState olderState = bufferedState[i];
+						double stateGap = newerState.timestamp - olderState.timestamp;
 						float t = 0f;
 						// Avoids dividing by near zero when two states share a timestamp. Example:
 						// states at 1.00 and 1.10 with a target of 1.05 give t = 0.5.
-						if (num3 > 0.0001f)
+						if (stateGap > 0.0001f)
 						{
-							t = (float)((num2 - blobNetworkState2.timestamp) / num3);
+							t = (float)((renderTime - olderState.timestamp) / stateGap);
 						}
-						transform.position = Vector3.Lerp(blobNetworkState2.pos, blobNetworkState.pos, t);
-						transform.rotation = Quaternion.Slerp(blobNetworkState2.rot, blobNetworkState.rot, t);
+						transform.position = Vector3.Lerp(olderState.pos, newerState.pos, t);
+						transform.rotation = Quaternion.Slerp(olderState.rot, newerState.rot, t);
 						break;
 					}
 				}
 			}
 			else
 			{
-				float num4 = extraPolMultiplier;
+				float velocityMultiplier = extraPolMultiplier;
 				if (extraPolPos != bufferedState[0].pos)
 				{
 					extraPolTime = 0f;
@@ -251,21 +245,20 @@ public class BlobNetCode : MonoBehaviour
 						transform.rotation = bufferedState[0].rot;
 						// When a new state also changes facing, the velocity is scaled by 0.1 so
 						// the blob does not overshoot while turning.
-						num4 = extraPolTurningMultiplier;
+						velocityMultiplier = extraPolTurningMultiplier;
 					}
 				}
 				extraPolTime += Time.deltaTime;
 				if (extraPolTime < maxExpolDur)
 				{
-					transform.position = bufferedState[0].pos + lastVelocity * num4 * (float)(Network.time - lastNetUpdateTime);
+					transform.position = bufferedState[0].pos + lastVelocity * velocityMultiplier * (float)(Network.time - lastNetUpdateTime);
 				}
 			}
-			float num5 = 0.1f;
 			Vector3 position = arrow.position;
-			position.y = num5;
+			position.y = 0.1f;
 			arrow.position = position;
 		}
-		Vector3 position2 = transform.position;
+		Vector3 currentPos = transform.position;
 		if (colliderAsChild)
 		{
 			// The collider always follows the extrapolated position, not the interpolated one, so
@@ -274,36 +267,34 @@ public class BlobNetCode : MonoBehaviour
 		}
 		// The sound plays once when the blob rises above 0.5, and is armed again only after it
 		// drops below 0.5.
-		if (!jumpFlag && position2.y > 0.5f)
+		if (!jumpFlag && currentPos.y > 0.5f)
 		{
 			jumpFlag = true;
-			int num6 = RandomInt.Range(0, jumpSounds.Length - 1);
-			audio.clip = jumpSounds[num6];
+			int soundIndex = RandomInt.Range(0, jumpSounds.Length - 1);
+			audio.clip = jumpSounds[soundIndex];
 			audio.Play();
 		}
-		else if (jumpFlag && position2.y < 0.5f)
+		else if (jumpFlag && currentPos.y < 0.5f)
 		{
 			jumpFlag = false;
 		}
 		if (Global.displayNames)
 		{
 			nameDisplay.rotation = Quaternion.identity;
-			float num7 = 0.025f;
-			Vector3 position3 = nameDisplay.position;
-			position3.y = num7;
-			nameDisplay.position = position3;
+			Vector3 namePos = nameDisplay.position;
+			namePos.y = 0.025f;
+			nameDisplay.position = namePos;
 		}
 		else
 		{
 			// Hiding names moves them 1000 units below the field.
-			float num8 = 1000f * -1;
-			Vector3 position4 = nameDisplay.position;
-			position4.y = num8;
-			nameDisplay.position = position4;
+			Vector3 namePos = nameDisplay.position;
+			namePos.y = -1000f;
+			nameDisplay.position = namePos;
 		}
-		if (Network.isServer && lastFramePos != position2)
+		if (Network.isServer && lastFramePos != currentPos)
 		{
-			float magnitude = (position2 - lastFramePos).magnitude;
+			float magnitude = (currentPos - lastFramePos).magnitude;
 			// Moves of 2 units or more in one frame count as teleports and are not added to the
 			// average.
 			if (magnitude < 2f)
@@ -312,22 +303,22 @@ public class BlobNetCode : MonoBehaviour
 				runTime += Time.deltaTime;
 				if (runTime > nextSpeedHackCeckTime)
 				{
-					float num9 = runDistance / runTime;
-					if (num9 > maxAvgSpeed)
+					float avgSpeed = runDistance / runTime;
+					if (avgSpeed > maxAvgSpeed)
 					{
-						Debug.Log("### HIGH AVG. SPEED ### playername: " + transform.name + " - avgspeed: " + num9);
+						Debug.Log("### HIGH AVG. SPEED ### playername: " + transform.name + " - avgspeed: " + avgSpeed);
 					}
 					nextSpeedHackCeckTime = runTime + speedHackCheckIntervall;
 				}
 			}
-			lastFramePos = position2;
+			lastFramePos = currentPos;
 		}
 	}
 
 	[RPC]
 	public void CreateOnGoalConfetti()
 	{
-		GameObject gameObject = (GameObject)Instantiate(confetti, transform.position + Vector3.up * (float)2, Quaternion.identity);
+		GameObject gameObject = (GameObject)Instantiate(confetti, transform.position + Vector3.up * 2f, Quaternion.identity);
 		gameObject.transform.parent = transform;
 		Destroy(gameObject, 8f);
 	}
@@ -371,79 +362,73 @@ public class BlobNetCode : MonoBehaviour
 	/// </summary>
 	public void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
 	{
-		Quaternion quaternion = default(Quaternion);
-		Vector3 vector = default(Vector3);
-		int num = default(int);
-		float num2 = default(float);
-		bool flag = default(bool);
-		Vector3 vector2 = default(Vector3);
+		Quaternion rot = default(Quaternion);
+		Vector3 pos = default(Vector3);
+		int aniState = default(int);
+		float arrowYaw = default(float);
+		bool trailOn = default(bool);
+		Vector3 velocity = default(Vector3);
 		if (stream.isWriting)
 		{
-			quaternion = transform.rotation;
-			stream.Serialize(ref quaternion);
-			vector = transform.position;
-			stream.Serialize(ref vector);
-			num = (int)aniScript.curAni;
-			stream.Serialize(ref num);
-			if ((bool)arrow)
+			rot = transform.rotation;
+			stream.Serialize(ref rot);
+			pos = transform.position;
+			stream.Serialize(ref pos);
+			aniState = (int)aniScript.curAni;
+			stream.Serialize(ref aniState);
+			if (arrow)
 			{
-				num2 = arrow.rotation.eulerAngles.y;
-				stream.Serialize(ref num2);
+				arrowYaw = arrow.rotation.eulerAngles.y;
+				stream.Serialize(ref arrowYaw);
 			}
-			flag = trail.enabled;
-			stream.Serialize(ref flag);
-			if ((bool)charCon)
+			trailOn = trail.enabled;
+			stream.Serialize(ref trailOn);
+			if (charCon)
 			{
-				vector2 = charCon.velocity;
+				velocity = charCon.velocity;
 			}
 			// Velocity is always sent, and stays zero when there is no CharacterController.
-			stream.Serialize(ref vector2);
+			stream.Serialize(ref velocity);
 		}
 		else
 		{
-			stream.Serialize(ref quaternion);
-			stream.Serialize(ref vector);
+			stream.Serialize(ref rot);
+			stream.Serialize(ref pos);
 			// Shifts older states toward the end so the newest sits at index 0. The oldest one is
 			// dropped.
-			for (int num3 = bufferedState.Length - 1; num3 >= 1; num3--)
+			for (int i = bufferedState.Length - 1; i >= 1; i--)
 			{
-				BlobNetworkState[] array = bufferedState;
-				BlobNetworkState[] array2 = bufferedState;
-				array[num3] = array2[num3 - 1];
+				bufferedState[i] = bufferedState[i - 1];
 			}
 			BlobNetworkState blobNetworkState = new BlobNetworkState();
 			blobNetworkState.timestamp = info.timestamp;
-			blobNetworkState.pos = vector;
-			blobNetworkState.rot = quaternion;
+			blobNetworkState.pos = pos;
+			blobNetworkState.rot = rot;
 			bufferedState[0] = blobNetworkState;
 			// Counts up to 20, then stays at the buffer length.
 			networkStatesCount = Mathf.Min(networkStatesCount + 1, bufferedState.Length);
-			for (int num4 = 0; num4 < networkStatesCount - 1; num4++)
+			for (int i = 0; i < networkStatesCount - 1; i++)
 			{
-				BlobNetworkState[] array3 = bufferedState;
-				double num5 = array3[num4].timestamp;
-				BlobNetworkState[] array4 = bufferedState;
-				if (num5 < array4[num4 + 1].timestamp)
+				if (bufferedState[i].timestamp < bufferedState[i + 1].timestamp)
 				{
 					Debug.Log("State inconsistent");
 				}
 			}
-			stream.Serialize(ref num);
-			aniScript.curAni = (eBlobAni)num;
-			if ((bool)arrow)
+			stream.Serialize(ref aniState);
+			aniScript.curAni = (eBlobAni)aniState;
+			if (arrow)
 			{
-				stream.Serialize(ref num2);
-				float y = num2;
+				stream.Serialize(ref arrowYaw);
 				Quaternion rotation = arrow.rotation;
 				Vector3 eulerAngles = rotation.eulerAngles;
-				eulerAngles.y = y;
+				eulerAngles.y = arrowYaw;
 				rotation.eulerAngles = eulerAngles;
 				arrow.rotation = rotation;
 			}
-			stream.Serialize(ref flag);
-			trail.enabled = flag;
-			stream.Serialize(ref vector2);
-			lastVelocity = vector2;
+			stream.Serialize(ref trailOn);
+			trail.enabled = trailOn;
+			stream.Serialize(ref velocity);
+			lastVelocity = velocity;
 			// Uses local receive time, not the sender timestamp, as the start of extrapolation.
 			lastNetUpdateTime = Network.time;
 		}
@@ -487,13 +472,13 @@ public class BlobNetCode : MonoBehaviour
 
 			public override bool MoveNext()
 			{
-				bool flag = default(bool);
+				bool result = default(bool);
 				switch (_state)
 				{
 					default:
 						// Waits until Global.initPlayersDone is true, then sends each matching
 						// player's data to the joining player.
-						flag = Yield(2, Global.initPlayersDone);
+						result = Yield(2, Global.initPlayersDone);
 						break;
 					case 2:
 						index = default(int);
@@ -513,7 +498,7 @@ public class BlobNetCode : MonoBehaviour
 					case 1:
 						break;
 				}
-				return flag;
+				return result;
 			}
 		}
 	}

@@ -17,7 +17,7 @@ public class Gravity : MonoBehaviour
 	/// <summary>
 	/// Negative, so the first LateUpdate always runs the check.
 	/// </summary>
-	private float nextSync = 1f * -1;
+	private float nextSync = -1f;
 
 	public float yDelta = 1.1f;
 
@@ -41,15 +41,13 @@ public class Gravity : MonoBehaviour
 		if (!(Time.time <= this.nextSync))
 		{
 			RaycastHit raycastHit = default(RaycastHit);
-			Vector3 vector;
+			Vector3 position;
 			if (Physics.Raycast(this.body.position + Vector3.up, -Vector3.up, out raycastHit, this.rayLen + 1, this.lMask))
 			{
 				float y = raycastHit.point.y + this.yDelta;
-				vector = this.body.position;
-				float num = vector.y = y;
-				Vector3 vector2;
-				Vector3 position = vector2 = vector;
-				this.body.position = vector2;
+				position = this.body.position;
+				position.y = y;
+				this.body.position = position;
 				if (this.debug)
 				{
 					Debug.Log(raycastHit.point.y);
@@ -58,21 +56,17 @@ public class Gravity : MonoBehaviour
 			}
 			else if (this.syncIntervall > Time.deltaTime)
 			{
-				float y2 = this.body.position.y - this.fallSpeed * this.syncIntervall;
-				vector = this.body.position;
-				float num = vector.y = y2;
-				Vector3 vector3;
-				Vector3 position2 = vector3 = vector;
-				this.body.position = vector3;
+				float y = this.body.position.y - this.fallSpeed * this.syncIntervall;
+				position = this.body.position;
+				position.y = y;
+				this.body.position = position;
 			}
 			else
 			{
-				float y3 = this.body.position.y - this.fallSpeed * Time.deltaTime;
-				vector = this.body.position;
-				float num = vector.y = y3;
-				Vector3 vector4;
-				Vector3 position3 = vector4 = vector;
-				this.body.position = vector4;
+				float y = this.body.position.y - this.fallSpeed * Time.deltaTime;
+				position = this.body.position;
+				position.y = y;
+				this.body.position = position;
 			}
 			// Checks run at most once per syncIntervall.
 			this.nextSync = Time.time + this.syncIntervall;

@@ -29,25 +29,17 @@ public class SmoothFollow : MonoBehaviour
 		float wantedHeight = this.target.position.y + this.height;
 		float currentRotationAngle = this.transform.eulerAngles.y;
 		float currentHeight = this.transform.position.y;
-		float y = currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, this.rotationDamping * Time.deltaTime);
-		float t = currentHeight = Mathf.Lerp(currentHeight, wantedHeight, this.heightDamping * Time.deltaTime);
-		Quaternion currentRotation = Quaternion.Euler(0f, y, 0f);
+		currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, this.rotationDamping * Time.deltaTime);
+		currentHeight = Mathf.Lerp(currentHeight, wantedHeight, this.heightDamping * Time.deltaTime);
+		Quaternion currentRotation = Quaternion.Euler(0f, currentRotationAngle, 0f);
 		// Order matters. Start at the target, pull back distance along the eased yaw, then replace
 		// the height with the damped one.
 		this.transform.position = this.target.position;
 		Vector3 position = this.transform.position;
-		Quaternion quaternion = currentRotation;
-		Vector3 vector = Vector3.forward * this.distance;
-		this.transform.position = position - quaternion * vector;
-		float num = currentHeight;
-		Vector3 vector2 = this.transform.position;
-		Vector3 vector4;
-		Vector3 vector3 = vector4 = vector2;
-		float num2 = num;
-		float num3 = vector3.y = num2;
-		Vector3 vector5;
-		Vector3 vector6 = vector5 = vector3;
-		this.transform.position = vector5;
+		this.transform.position = position - currentRotation * (Vector3.forward * this.distance);
+		position = this.transform.position;
+		position.y = currentHeight;
+		this.transform.position = position;
 		// Aims only after the final position is set.
 		this.transform.LookAt(this.target);
 	}
