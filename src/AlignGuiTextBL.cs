@@ -23,18 +23,12 @@ public class AlignGuiTextBL : MonoBehaviour
 		// Offsets are applied as given, in pixels.
 		if (!(this.guiText == null))
 		{
-			int num = this.topX;
 			Vector2 pixelOffset = this.guiText.pixelOffset;
-			float num2 = pixelOffset.x = num;
-			Vector2 vector;
-			Vector2 vector2 = vector = pixelOffset;
-			this.guiText.pixelOffset = vector;
-			num = this.topY;
-			Vector2 pixelOffset2 = this.guiText.pixelOffset;
-			num2 = pixelOffset2.y = num;
-			Vector2 vector3;
-			Vector2 vector4 = vector3 = pixelOffset2;
-			this.guiText.pixelOffset = vector3;
+			pixelOffset.x = this.topX;
+			this.guiText.pixelOffset = pixelOffset;
+			pixelOffset = this.guiText.pixelOffset;
+			pixelOffset.y = this.topY;
+			this.guiText.pixelOffset = pixelOffset;
 		}
 	}
 

@@ -23,20 +23,14 @@ public class AlignGuiTextTL : MonoBehaviour
 	{
 		if (!(this.guiText == null))
 		{
-			int num = this.topX;
 			Vector2 pixelOffset = this.guiText.pixelOffset;
-			float num2 = pixelOffset.x = num;
-			Vector2 vector;
-			Vector2 vector2 = vector = pixelOffset;
-			this.guiText.pixelOffset = vector;
+			pixelOffset.x = this.topX;
+			this.guiText.pixelOffset = pixelOffset;
 			// Measured down from the top edge. With height 768 and topY 20 it gives 748. Checked
 			// arithmetic throws on overflow.
-			num = checked(Screen.height - this.topY);
-			Vector2 pixelOffset2 = this.guiText.pixelOffset;
-			num2 = pixelOffset2.y = num;
-			Vector2 vector3;
-			Vector2 vector4 = vector3 = pixelOffset2;
-			this.guiText.pixelOffset = vector3;
+			pixelOffset = this.guiText.pixelOffset;
+			pixelOffset.y = checked(Screen.height - this.topY);
+			this.guiText.pixelOffset = pixelOffset;
 		}
 	}
 

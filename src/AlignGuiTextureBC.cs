@@ -16,8 +16,7 @@ public class AlignGuiTextureBC : MonoBehaviour
 		this.gui = (GUITexture)this.GetComponent(typeof(GUITexture));
 		if (!(this.gui == null))
 		{
-			Rect rect = default(Rect);
-			Rect rect2 = rect;
+			Rect rect2 = default(Rect);
 			// Centred on the screen middle plus bottomX, rising texture height from bottomY. Width
 			// 1024 and texture 200 give 412 to 612. Integer halves drop a pixel on odd sizes.
 			rect2.xMin = checked(Screen.width / 2 + this.bottomX - this.gui.texture.width / 2);

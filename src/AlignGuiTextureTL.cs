@@ -21,8 +21,7 @@ public class AlignGuiTextureTL : MonoBehaviour
 			// Top edge is Screen.height - topY, extending down by texture height. With height 768,
 			// topY 10 and texture 64 it gives 694 to 758.
 			int num = checked(Screen.height);
-			Rect rect = default(Rect);
-			Rect rect2 = rect;
+			Rect rect2 = default(Rect);
 			rect2.xMin = (float)this.topX;
 			object lhs = this.topX;
 			// Texture size is looked up late-bound and summed at runtime, then unboxed to float.

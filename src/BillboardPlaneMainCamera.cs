@@ -11,12 +11,9 @@ public class BillboardPlaneMainCamera : MonoBehaviour
 			this.transform.LookAt(Camera.main.transform.position);
 			// After LookAt aims the forward axis at the camera, 90 degrees about X turns the local
 			// up axis towards it instead.
-			float num = this.transform.eulerAngles.x + 90f;
 			Vector3 eulerAngles = this.transform.eulerAngles;
-			float num2 = eulerAngles.x = num;
-			Vector3 vector;
-			Vector3 vector2 = vector = eulerAngles;
-			this.transform.eulerAngles = vector;
+			eulerAngles.x = this.transform.eulerAngles.x + 90f;
+			this.transform.eulerAngles = eulerAngles;
 		}
 	}
 }

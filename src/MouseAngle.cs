@@ -15,8 +15,7 @@ public class MouseAngle : MonoBehaviour
 	{
 		this.res = Screen.currentResolution;
 		// The midpoint lies in the XZ plane, so the cursor offset becomes a horizontal direction.
-		Vector3 vector = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
-		this.screenMiddle = vector;
+		this.screenMiddle = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
 	}
 
 	public void Update()
@@ -25,13 +24,12 @@ public class MouseAngle : MonoBehaviour
 		if (!RuntimeServices.EqualityOperator(this.res, Screen.currentResolution))
 		{
 			this.res = Screen.currentResolution;
-			Vector3 vector = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
-			this.screenMiddle = vector;
+			this.screenMiddle = new Vector3(Screen.width * 0.5f, 0f, Screen.height * 0.5f);
 		}
 		this.mousePos = new Vector3(Input.mousePosition.x, 0f, Input.mousePosition.y);
-		Vector3 vector2 = this.mousePos - this.screenMiddle;
+		Vector3 fromMiddle = this.mousePos - this.screenMiddle;
 		Debug.Log(this.transform.name);
 		// With the cursor exactly on the midpoint the vector is zero and gives no direction.
-		this.transform.rotation = Quaternion.LookRotation(vector2);
+		this.transform.rotation = Quaternion.LookRotation(fromMiddle);
 	}
 }

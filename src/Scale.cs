@@ -24,34 +24,25 @@ public class Scale : MonoBehaviour
 	{
 		// Abs keeps the scale non-negative, so a negative wave value never mirrors the object.
 		// Runs at the fixed physics rate.
-		float num = Mathf.Abs(FXShader.Eval(this.waveFunction, this.@base, this.amplitude, this.frequency, this.phase));
+		float scale = Mathf.Abs(FXShader.Eval(this.waveFunction, this.@base, this.amplitude, this.frequency, this.phase));
 		// Disabled axes keep whatever scale they already have.
 		if (this.xAxis)
 		{
-			float x = num;
 			Vector3 localScale = this.transform.localScale;
-			float num2 = localScale.x = x;
-			Vector3 vector;
-			Vector3 vector2 = vector = localScale;
-			this.transform.localScale = vector;
+			localScale.x = scale;
+			this.transform.localScale = localScale;
 		}
 		if (this.yAxis)
 		{
-			float y = num;
 			Vector3 localScale = this.transform.localScale;
-			float num2 = localScale.y = y;
-			Vector3 vector;
-			Vector3 vector2 = vector = localScale;
-			this.transform.localScale = vector;
+			localScale.y = scale;
+			this.transform.localScale = localScale;
 		}
 		if (this.zAxis)
 		{
-			float z = num;
 			Vector3 localScale = this.transform.localScale;
-			float num2 = localScale.z = z;
-			Vector3 vector;
-			Vector3 vector2 = vector = localScale;
-			this.transform.localScale = vector;
+			localScale.z = scale;
+			this.transform.localScale = localScale;
 		}
 	}
 }

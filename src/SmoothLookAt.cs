@@ -17,10 +17,10 @@ public class SmoothLookAt : MonoBehaviour
 		{
 			if (this.smooth)
 			{
-				Quaternion quaternion = Quaternion.LookRotation(this.target.position - this.transform.position);
+				Quaternion targetRotation = Quaternion.LookRotation(this.target.position - this.transform.position);
 				// t of damping times deltaTime. When it reaches 1, Slerp snaps straight to the
 				// target.
-				this.transform.rotation = Quaternion.Slerp(this.transform.rotation, quaternion, Time.deltaTime * this.damping);
+				this.transform.rotation = Quaternion.Slerp(this.transform.rotation, targetRotation, Time.deltaTime * this.damping);
 			}
 			else
 			{
