@@ -46,13 +46,10 @@ public class BlobAni : UnityEngine.MonoBehaviour
 	{
 		this.InitAnimations();
 		// The rest heights are stored once so the bobbing offsets from them instead of adding up.
-		this.startBackYPos = new float[UnityScript.Lang.Extensions.get_length(this.blobbyBack)];
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.startBackYPos); i = checked(i + 1))
+		this.startBackYPos = new float[this.blobbyBack.Length];
+		for (int i = 0; i < this.startBackYPos.Length; i = checked(i + 1))
 		{
-			float[] startY = this.startBackYPos;
-			int startIndex = Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(startY, i);
-			UnityEngine.Transform[] backs = this.blobbyBack;
-			startY[startIndex] = backs[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(backs, i)].localPosition.y;
+			this.startBackYPos[i] = this.blobbyBack[i].localPosition.y;
 		}
 	}
 
@@ -79,7 +76,7 @@ public class BlobAni : UnityEngine.MonoBehaviour
 	public void Jump()
 	{
 		base.animation.Stop();
-		base.animation.CrossFade(this.jump, (float)(0));
+		base.animation.CrossFade(this.jump, 0f);
 		this.curAni = this.lastAni = eBlobAni.jump;
 	}
 
@@ -93,7 +90,7 @@ public class BlobAni : UnityEngine.MonoBehaviour
 	public void Idle()
 	{
 		base.animation.Stop();
-		base.gameObject.SampleAnimation(base.animation[this.run].clip, (float)(0));
+		base.gameObject.SampleAnimation(base.animation[this.run].clip, 0f);
 		this.curAni = this.lastAni = eBlobAni.idle;
 	}
 
@@ -125,19 +122,16 @@ public class BlobAni : UnityEngine.MonoBehaviour
 
 	public void LateUpdate()
 	{
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.blobbyBack); i = checked(i + 1))
+		for (int i = 0; i < this.blobbyBack.Length; i = checked(i + 1))
 		{
-			float[] startY = this.startBackYPos;
-			float baseY = startY[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(startY, i)];
+			float baseY = this.startBackYPos[i];
 			float[] sinTable = FastSinTable.sinTable;
 			// bounceDelta wraps over bounceDur, so the index runs from 0 to 180 and the back only
 			// rises above its rest height: with 2.5 s it peaks at 1.25 s.
 			float newY = baseY + this.bounceHeight * sinTable[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(sinTable, (int)(this.bounceDelta * (180.0F / this.bounceDur)))];
-			UnityEngine.Transform[] backs = this.blobbyBack;
-			int backIndex = Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(backs, i);
-			UnityEngine.Vector3 backPos = backs[backIndex].localPosition;
+			UnityEngine.Vector3 backPos = this.blobbyBack[i].localPosition;
 			backPos.y = newY;
-			backs[backIndex].localPosition = backPos;
+			this.blobbyBack[i].localPosition = backPos;
 			// This advances once per bone, so with several bones each one sits at a different
 			// phase and the cycle runs faster.
 			this.bounceDelta += UnityEngine.Time.deltaTime;

@@ -172,13 +172,13 @@ public class FXShader : MonoBehaviour
 			if (value < 0.5f)
 				offset = 4.0f * value - 1.0f;
 			else
-				offset = 4.0f * -1 * value + 3.0f;
+				offset = -4.0f * value + 3.0f;
 			break;
 		case WaveForm.square:
 			if (value < 0.5f)
 				offset = 1.0f;
 			else
-				offset = 1.0f * -1;
+				offset = -1.0f;
 			break;
 		// The sawtooth shapes give 0 to 1 only, unlike the ±1 range of the others.
 		case WaveForm.sawtooth:

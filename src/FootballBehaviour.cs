@@ -59,7 +59,7 @@ public class FootballBehaviour : MonoBehaviour {
 		maxVelocity = 25f;
 		nextEmitTime = 0f;
 		emitParticleMultiplier = 0.5f;
-		keepVelMulti = 0.1f * -1;
+		keepVelMulti = -0.1f;
 		nextPossibleShootTime = 0f;
 		shootIntervall = 0.33f;
 	}

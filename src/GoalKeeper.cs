@@ -80,12 +80,12 @@ public class GoalKeeper : MonoBehaviour {
     		
     		//position target
 	   		//when the ball's moving away, a little bit of the difference between that and the goalie's start position is taken 
-	   		if(Vector3.Dot(transform.forward, Global.ballVelocity.normalized) < 0.8f * -1)
+	   		if(Vector3.Dot(transform.forward, Global.ballVelocity.normalized) < -0.8f)
 	   		{	var normalBallVel = Global.ballVelocity.normalized;
 	   			// Only counts when the ball heads back towards the keeper's own side: factor is
 	   			// the negated dot, so 0 for any ball moving away from the goal, up to 1 straight
 	   			// back.
-	   			var factor = Mathf.Clamp(Vector3.Dot(startForward, normalBallVel), 1.0f * -1, 0.0f) * (1.0f * -1);
+	   			var factor = Mathf.Clamp(Vector3.Dot(startForward, normalBallVel), -1.0f, 0.0f) * -1.0f;
 	   			// Remaps 0.75..1 to 0..0.5, so only near head-on balls shift the target. Example:
 	   			// factor 0.9 becomes 0.3.
 	   			if(factor > 0.75f)
@@ -178,7 +178,7 @@ public class GoalKeeper : MonoBehaviour {
 							if(Vector3.Dot(startForward, transform.right) > 0)
 								dir = transform.right;
 							else
-								dir = transform.right * (1.0f * -1);
+								dir = transform.right * -1.0f;
 						}
 						else
 						{

@@ -181,7 +181,7 @@ public class GoalKeeper2 : MonoBehaviour {
 						if(Vector3.Dot(startForward, transform.right) > 0)
 							dir = transform.right;
 						else
-							dir = transform.right * (1.0f * -1);
+							dir = transform.right * -1.0f;
 					}
 					else
 					{

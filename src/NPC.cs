@@ -46,9 +46,8 @@ public class NPC : MonoBehaviour
 	[RPC]
 	public void GetHurt(int dmg, Vector3 atkPos)
 	{
-		var me = this;
 		this.health = this.health - dmg;
-		me.CreateSplatterAndSavePos(atkPos);
+		this.CreateSplatterAndSavePos(atkPos);
 		this.networkView.RPC("CreateSplatterAndSavePos", RPCMode.Others, new object[]{atkPos});
 		if (this.health < 1)
 		{

@@ -56,7 +56,7 @@ public class PathManager : UnityEngine.MonoBehaviour
 			InitChildren();
 		}
 		// With no waypoints or no target the component stays inert here and in LateUpdate.
-		if (UnityScript.Lang.Extensions.get_length(children) == 0 || !(target != null))
+		if (children.Length == 0 || target == null)
 		{
 			return;
 		}
@@ -86,7 +86,7 @@ public class PathManager : UnityEngine.MonoBehaviour
 
 	public void LateUpdate()
 	{
-		if (UnityScript.Lang.Extensions.get_length(children) == 0 || !(target != null) || !run)
+		if (children.Length == 0 || target == null || !run)
 		{
 			return;
 		}
@@ -188,12 +188,12 @@ public class PathManager : UnityEngine.MonoBehaviour
 			return;
 		}
 		targetAnimation.Stop();
-		UnityEngine.AnimationState a = targetAnimation[walkAniName];
-		a.speed = walkAniSpeed;
-		a.wrapMode = UnityEngine.WrapMode.Loop;
-		UnityEngine.AnimationState b = targetAnimation[idleAniName];
-		b.speed = idleAniSpeed;
-		b.wrapMode = UnityEngine.WrapMode.Loop;
+		UnityEngine.AnimationState walkState = targetAnimation[walkAniName];
+		walkState.speed = walkAniSpeed;
+		walkState.wrapMode = UnityEngine.WrapMode.Loop;
+		UnityEngine.AnimationState idleState = targetAnimation[idleAniName];
+		idleState.speed = idleAniSpeed;
+		idleState.wrapMode = UnityEngine.WrapMode.Loop;
 	}
 
 	/// <summary>
@@ -203,7 +203,7 @@ public class PathManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	public int GetNextWP()
 	{
-		if (curWP + 1 >= UnityScript.Lang.Extensions.get_length(children))
+		if (curWP + 1 >= children.Length)
 		{
 			if (!loopPath)
 			{
@@ -254,7 +254,7 @@ public class PathManager : UnityEngine.MonoBehaviour
 		InitChildren();
 		try
 		{
-			if (UnityScript.Lang.Extensions.get_length(children) > 0)
+			if (children.Length > 0)
 			{
 				int index = 0;
 				UnityEngine.Transform[] wayPoints = children;

@@ -67,7 +67,6 @@ public class Referee : MonoBehaviour
 
 	public void GoalMessage(bool isLeftGoal)
 	{
-		var me = this;
 		this.whoShotLastGoal = (!isLeftGoal ? eTeamID.teamA : eTeamID.teamB);
 		Global.football.position = new Vector3(0, -1000, 0);
 		var i = default(int);
@@ -89,7 +88,7 @@ public class Referee : MonoBehaviour
 					changeGoalsA++;
 				}
 				message = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.curMinute, ". ( "), changeGoalsA), ":"), changeGoalsB), " ) "), p.name);
-				if ((p.team == eTeamID.teamA && isLeftGoal != false) || (p.team == eTeamID.teamB && !isLeftGoal))
+				if ((p.team == eTeamID.teamA && isLeftGoal) || (p.team == eTeamID.teamB && !isLeftGoal))
 				{
 					message = RuntimeServices.op_Addition(message, " (OG)");
 				}
@@ -97,7 +96,7 @@ public class Referee : MonoBehaviour
 				break;
 			}
 		}
-		me.OnGoal(Global.timeElapsed, isLeftGoal, message, this.refAI.transform.position);
+		this.OnGoal(Global.timeElapsed, isLeftGoal, message, this.refAI.transform.position);
 		this.networkView.RPC("OnGoal", RPCMode.Others, new object[]{Global.timeElapsed, isLeftGoal, message, this.refAI.transform.position});
 		this.nextKickOffTime = Time.time + this.timeToKickOff;
 	}
@@ -119,8 +118,7 @@ public class Referee : MonoBehaviour
 
 	public void StartTimer()
 	{
-		var stopped = true;
-		if (this.stopTimerFlag == stopped)
+		if (this.stopTimerFlag)
 		{
 			this.stopTimerFlag = false;
 		}
@@ -226,7 +224,6 @@ public class Referee : MonoBehaviour
 
 	public void Update()
 	{
-		var me = this;
 		this.curMinute = (int) (Global.timeElapsed / Global.gameDuration * 90f);
 		if (this.refereeText)
 		{
@@ -248,15 +245,14 @@ public class Referee : MonoBehaviour
 			{
 				plus = RuntimeServices.op_Addition(plus, " ");
 			}
-			var score = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.teamAString, Statistic.goalsA), plus), Statistic.goalsB), this.teamBString), "\n\n");
-			this.hudScoreText = score;
+			this.hudScoreText = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.teamAString, Statistic.goalsA), plus), Statistic.goalsB), this.teamBString), "\n\n");
 		}
 		if (Network.isServer)
 		{
 			if (Global.restartFlag)
 			{
 				Global.restartFlag = false;
-				me.Restart();
+				this.Restart();
 				this.networkView.RPC("Restart", RPCMode.Others, new object[0]);
 			}
 			var posOfBall = default(bool);
@@ -268,7 +264,7 @@ public class Referee : MonoBehaviour
 			{
 				if (posOfBall)
 				{
-					me.GameOver();
+					this.GameOver();
 					this.networkView.RPC("GameOver", RPCMode.Others, new object[0]);
 				}
 			}
@@ -276,8 +272,8 @@ public class Referee : MonoBehaviour
 			{
 				if (!Global.gameOverFlag)
 				{
-					this.StartCoroutine_Auto(me.KickOff());
-					me.ResetPlayerPosition((int) this.whoShotLastGoal);
+					this.StartCoroutine_Auto(this.KickOff());
+					this.ResetPlayerPosition((int) this.whoShotLastGoal);
 					this.networkView.RPC("ResetPlayerPosition", RPCMode.Others, new object[]{Convert.ToInt32(this.whoShotLastGoal)});
 				}
 				this.nextKickOffTime = -1;

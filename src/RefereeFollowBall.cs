@@ -87,7 +87,7 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 
 	public void Update()
 	{
-		float deltaTime = (float)UnityEngine.Time.deltaTime;
+		float deltaTime = UnityEngine.Time.deltaTime;
 		if (!Global.football) 
 		{
 			return;
@@ -105,12 +105,12 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 			UnityEngine.Vector3 targetTheta = UnityEngine.Vector3.forward * this.distToBall;
 			// Beyond 200 units the ball counts as out of range; the referee stands still and both
 			// delays are cleared.
-			bool ballInRange = distToBallSq < (float)(200f * 200f);
+			bool ballInRange = distToBallSq < 200f * 200f;
 			// With the defaults (10 and 2), the referee keeps between 8 and 12 units from the
 			// ball, compared as squared distances: 64 and 144.
 			bool tooClose = distToBallSq < (this.distToBall - this.distTolerance) * (this.distToBall - this.distTolerance) && ballInRange;
 			bool tooFar = distToBallSq > (this.distToBall + this.distTolerance) * (this.distToBall + this.distTolerance) && ballInRange;
-			bool targetNearBall = (targetTheta - bpos).sqrMagnitude < (float)((this.distToBall - this.distTolerance) * (this.distToBall - this.distTolerance));
+			bool targetNearBall = (targetTheta - bpos).sqrMagnitude < (this.distToBall - this.distTolerance) * (this.distToBall - this.distTolerance);
 			if (!ballInRange) 
 			{
 				this.runBackDelayTime = this.runToDelayTime = 0f;
@@ -126,9 +126,9 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 					targetTheta = UnityEngine.Vector3.zero;
 				}
 				UnityEngine.Vector3 dir = (targetTheta - base.transform.position);
-				rotTarget = (UnityEngine.Quaternion)UnityEngine.Quaternion.LookRotation(dir);
+				rotTarget = UnityEngine.Quaternion.LookRotation(dir);
 				Util.YSmoothRotate(this.rotateSpeed, base.transform, rotTarget.eulerAngles.y);
-				controller.Move(base.transform.forward * this.speed * deltaTime + UnityEngine.Vector3.up * (9.81f * -1) * deltaTime);
+				controller.Move(base.transform.forward * this.speed * deltaTime + UnityEngine.Vector3.up * -9.81f * deltaTime);
 				if (!base.animation.isPlaying) 
 				{
 					base.animation.CrossFade(this.runAni, 0.3f);
@@ -143,9 +143,9 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 						this.runToDelayTime = UnityEngine.Time.time + this.runToDelay;
 					}
 					UnityEngine.Vector3 dir = behindBall;
-					rotTarget = (UnityEngine.Quaternion)UnityEngine.Quaternion.LookRotation(dir);
+					rotTarget = UnityEngine.Quaternion.LookRotation(dir);
 					Util.YSmoothRotate(this.rotateSpeed, base.transform, rotTarget.eulerAngles.y);
-					controller.Move(base.transform.forward * this.speed * deltaTime + UnityEngine.Vector3.up * (9.81f * -1) * deltaTime);
+					controller.Move(base.transform.forward * this.speed * deltaTime + UnityEngine.Vector3.up * -9.81f * deltaTime);
 					if (!base.animation.isPlaying) 
 					{
 						base.animation.CrossFade(this.runAni, 0.3f);
@@ -157,12 +157,12 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 					{
 						base.animation.Stop();
 						// Sampling frame 0 of the run clip leaves a neutral standing pose.
-						base.gameObject.SampleAnimation(base.animation[this.runAni].clip, (float)(0));
+						base.gameObject.SampleAnimation(base.animation[this.runAni].clip, 0f);
 					}
 					if (ballInRange) 
 					{
 						UnityEngine.Vector3 dir = behindBall;
-						rotTarget = (UnityEngine.Quaternion)UnityEngine.Quaternion.LookRotation(dir);
+						rotTarget = UnityEngine.Quaternion.LookRotation(dir);
 						Util.YSmoothRotate(this.rotateSpeed, base.transform, rotTarget.eulerAngles.y);
 					}
 				}
@@ -170,12 +170,12 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			UnityEngine.Quaternion t2 = UnityEngine.Quaternion.LookRotation(-base.transform.forward);
-			Util.YSmoothRotate(this.rotateSpeed, base.transform, t2.eulerAngles.y);
+			UnityEngine.Quaternion backDir = UnityEngine.Quaternion.LookRotation(-base.transform.forward);
+			Util.YSmoothRotate(this.rotateSpeed, base.transform, backDir.eulerAngles.y);
 			if (this.curJumpProgress == 0) 
 			{
 				base.animation.Stop();
-				base.animation.CrossFade(this.jumpAni, (float)(0));
+				base.animation.CrossFade(this.jumpAni, 0f);
 			}
 			this.curJumpProgress += deltaTime;
 			if (this.curJumpProgress > this.jumpDur) 
@@ -185,16 +185,16 @@ public class RefereeFollowBall : UnityEngine.MonoBehaviour
 			float[] sinTable = FastSinTable.sinTable;
 			// The progress is mapped onto 0 to 180 degrees of the sine table, giving one arc from
 			// 0 up to jumpHeight and back; at 0.45 s of 0.9 s that is index 90, the peak.
-			float dist = ((float)sinTable[RuntimeServices.NormalizeArrayIndex(sinTable, (int)(this.curJumpProgress / this.jumpDur * 180f))] * this.jumpHeight);
+			float newPosY = sinTable[RuntimeServices.NormalizeArrayIndex(sinTable, (int)(this.curJumpProgress / this.jumpDur * 180f))] * this.jumpHeight;
 			UnityEngine.Vector3 p = base.transform.position;
-			p.y = dist;
+			p.y = newPosY;
 			base.transform.position = p;
 			if (this.curJumpProgress == this.jumpDur) 
 			{
 				this.curJumpProgress = 0;
 				this.whistleFlag = false;
 				base.animation.Stop();
-				base.gameObject.SampleAnimation(base.animation[this.runAni].clip, (float)(0));
+				base.gameObject.SampleAnimation(base.animation[this.runAni].clip, 0f);
 			}
 		}
 	}

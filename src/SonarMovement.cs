@@ -41,7 +41,7 @@ public class SonarMovement : UnityEngine.MonoBehaviour
 
 	private float curRayCastLen;
 
-	private float nextUpdate = 1 * -1;
+	private float nextUpdate = -1;
 
 	private float curAngle = 0f;
 
@@ -107,7 +107,7 @@ public class SonarMovement : UnityEngine.MonoBehaviour
 
     public void Update()
     {
-        if (!(target != null))
+        if (target == null)
         {
             return;
         }

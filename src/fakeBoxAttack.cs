@@ -59,9 +59,9 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 		this.standingUp = true;
 		// Negative means the chase has not been scheduled; LateUpdate sets it once the stand-up
 		// turn ends.
-		this.activateSonarTime = 1.0f * -1;
+		this.activateSonarTime = -1.0f;
 		this.deathColCount = 0;
-		this.ignoreCollisionTimer = 1.0f * -1;
+		this.ignoreCollisionTimer = -1.0f;
 		this.ignoColTime = 1.0f;
 		this.hurtTrigger = false;
 		this.deathTrigger = false;
@@ -82,8 +82,8 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 		this.startRot = base.transform.rotation;
 		UnityEngine.Vector3 dir = this.target.position - base.transform.position;
 		this.targetRot = UnityEngine.Quaternion.LookRotation(dir);
-		UnityEngine.AnimationState someAni = base.animation["standup"];
-		someAni.wrapMode = UnityEngine.WrapMode.Once;
+		UnityEngine.AnimationState standupState = base.animation["standup"];
+		standupState.wrapMode = UnityEngine.WrapMode.Once;
 		base.animation.CrossFade("standup", 0.3F);
 		SoundManager.CreateSound(this.awakeSound, base.transform.position, false);
 	}
@@ -122,7 +122,7 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 		{
 			// Each counted hit opens a window of ignoColTime seconds in which later hits are
 			// ignored; with 5 collisions allowed, the sixth counted call kills the box.
-			this.ignoreCollisionTimer = (float)(UnityEngine.Time.time + this.ignoColTime);
+			this.ignoreCollisionTimer = UnityEngine.Time.time + this.ignoColTime;
 			this.deathColCount = checked(this.deathColCount + 1);
 		}
 		else
@@ -204,7 +204,7 @@ public class fakeBoxAttack : UnityEngine.MonoBehaviour
 				this.sonar.enabled = true;
 			}
 			this.boxAttacks = true;
-			this.activateSonarTime = 1.0f * -1;
+			this.activateSonarTime = -1.0f;
 		}
 	}
 

@@ -8,10 +8,5 @@ namespace UnityScript.Lang
 		{
 			return s.Length;
 		}
-
-		public static int get_length(System.Array a)
-		{
-			return a.Length;
-		}
 	}
 }
