@@ -25,38 +25,36 @@ public class Chat : UnityEngine.MonoBehaviour {
         lineHeight = 13;
     }
     public void Start() {
-        Chat chat = this;
-        chat.AddChatEntry(LNG.Get("CONSOLE_WELCOMEMSG1"));
-        chat.AddChatEntry(LNG.Get("CONSOLE_WELCOMEMSG2"));
+        AddChatEntry(LNG.Get("CONSOLE_WELCOMEMSG1"));
+        AddChatEntry(LNG.Get("CONSOLE_WELCOMEMSG2"));
     }
     public void Update() {
-        Chat chat = this;
         if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Return)) {
             if (Global.inGameChatActive && chatText != string.Empty) {
                 if (chatText.StartsWith("/")) {
-                    int num = chatText.IndexOf(" ", 0, (int)UnityScript.Lang.Extensions.get_length(chatText));
+                    int spaceIndex = chatText.IndexOf(" ", 0, chatText.Length);
                     string commandName = string.Empty;
                     string commandValue = string.Empty;
-                    if (num == -1) {
-                        commandName = chatText.Substring(1, (int)(UnityScript.Lang.Extensions.get_length(chatText) - 1));
+                    if (spaceIndex == -1) {
+                        commandName = chatText.Substring(1, chatText.Length - 1);
                     } else {
-                        commandName = chatText.Substring(1, num - 1);
-                        commandValue = chatText.Substring(num + 1, (int)(UnityScript.Lang.Extensions.get_length(chatText) - (num + 1)));
+                        commandName = chatText.Substring(1, spaceIndex - 1);
+                        commandValue = chatText.Substring(spaceIndex + 1, chatText.Length - (spaceIndex + 1));
                     }
-                    chat.ParseChatCommand(commandName, commandValue);
+                    ParseChatCommand(commandName, commandValue);
                 } else {
                     chatText = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Global.myPlayer.name, ":  "), chatText);
-                    chat.AddChatEntry(chatText);
+                    AddChatEntry(chatText);
                     networkView.RPC("AddChatEntry", UnityEngine.RPCMode.Others, chatText);
                 }
                 chatText = string.Empty;
             }
             Global.inGameChatActive = !Global.inGameChatActive;
         }
-        if (chatEntryTimeouts.length > 0 && (double)UnityEngine.Time.time > System.Convert.ToDouble(chatEntryTimeouts[0])) {
+        if (chatEntryTimeouts.length > 0 && UnityEngine.Time.time > System.Convert.ToDouble(chatEntryTimeouts[0])) {
             chatEntries.RemoveAt(0);
             chatEntryTimeouts.RemoveAt(0);
-            chat.RebuildChatString();
+            RebuildChatString();
         }
     }
     public void OnGUI() {
@@ -73,14 +71,13 @@ public class Chat : UnityEngine.MonoBehaviour {
     }
     [UnityEngine.RPC]
     public void AddChatEntry(string str) {
-        Chat chat = this;
         chatEntries.Add(str);
-        chatEntryTimeouts.Add((double)UnityEngine.Time.time + System.Convert.ToDouble(Global.chatLineTimeout));
+        chatEntryTimeouts.Add(UnityEngine.Time.time + System.Convert.ToDouble(Global.chatLineTimeout));
         if (chatEntries.length > activeChatLines) {
             chatEntries.RemoveAt(0);
             chatEntryTimeouts.RemoveAt(0);
         }
-        chat.RebuildChatString();
+        RebuildChatString();
     }
     public void RebuildChatString() {
         int i = 0;
@@ -95,42 +92,40 @@ public class Chat : UnityEngine.MonoBehaviour {
         }
     }
     public void ParseChatCommand(string commandName, string commandValue) {
-        Chat chat = this;
-        string text = commandName;
-        switch (text) {
+        switch (commandName) {
             case "adminpw":
-                if (!UnityEngine.Network.isServer && UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
+                if (!UnityEngine.Network.isServer && commandValue.Length > 0) {
                     networkView.RPC("AdminLogin", UnityEngine.RPCMode.Server, commandValue, Global.myPlayer.netPlayer);
                 }
                 return;
             case "name":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
-                    if (UnityScript.Lang.Extensions.get_length(commandValue) > Global.maxStringLen) {
+                if (commandValue.Length > 0) {
+                    if (commandValue.Length > Global.maxStringLen) {
                         commandValue = commandValue.Remove(Global.maxStringLen);
                     }
-                    bool flag = true;
+                    bool isNameFree = true;
                     cPlayer cPlayer = null;
                     for (int i = 0; i < Global.playersArray.length; i++) {
                         cPlayer = (cPlayer)Global.playersArray[i];
                         if (cPlayer.name == commandValue) {
-                            flag = false;
-                            chat.AddChatEntry(LNG.Get("CONSOLE_NOTNAME"));
+                            isNameFree = false;
+                            AddChatEntry(LNG.Get("CONSOLE_NOTNAME"));
                             break;
                         }
                     }
-                    if (flag) {
+                    if (isNameFree) {
                         Global.myPlayer.name = commandValue;
                         Global.changeNameFlag = true;
-                        chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_NAME1"), commandValue));
+                        AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_NAME1"), commandValue));
                     }
                 } else {
-                    chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_NAME2"), Global.myPlayer.name));
+                    AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_NAME2"), Global.myPlayer.name));
                 }
                 return;
             case "kick":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
+                if (commandValue.Length > 0) {
                     if (UnityEngine.Network.isServer) {
-                        chat.KickPlayer(commandValue);
+                        KickPlayer(commandValue);
                     } else {
                         networkView.RPC("KickPlayer", UnityEngine.RPCMode.Server, commandValue, Global.myPlayer.netPlayer);
                     }
@@ -153,7 +148,7 @@ public class Chat : UnityEngine.MonoBehaviour {
                     return;
                 }
             case "setpw":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
+                if (commandValue.Length > 0) {
                     if (UnityEngine.Network.isServer) {
                         UnityEngine.Network.incomingPassword = commandValue.ToLower();
                     } else {
@@ -162,7 +157,7 @@ public class Chat : UnityEngine.MonoBehaviour {
                 }
                 return;
             case "setadminpw":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
+                if (commandValue.Length > 0) {
                     if (UnityEngine.Network.isServer) {
                         Global.adminPassword = commandValue.ToLower();
                     } else {
@@ -171,39 +166,39 @@ public class Chat : UnityEngine.MonoBehaviour {
                 }
                 return;
             case "volume":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
-                    int num = UnityScript.Lang.UnityBuiltins.parseInt(commandValue);
-                    SoundManager.SetGlobalVolume(num);
-                    chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_VOLUME1"), Global.volume));
+                if (commandValue.Length > 0) {
+                    int volume = UnityScript.Lang.UnityBuiltins.parseInt(commandValue);
+                    SoundManager.SetGlobalVolume(volume);
+                    AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_VOLUME1"), Global.volume));
                 } else {
-                    chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_VOLUME2"), Global.volume));
+                    AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_VOLUME2"), Global.volume));
                 }
                 return;
             case "inpol":
-                chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_EXPOL2"), Global.interpolation));
+                AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_EXPOL2"), Global.interpolation));
                 return;
             case "tuneInpol":
-                if (UnityScript.Lang.Extensions.get_length(commandValue) > 0) {
-                    int num2 = UnityScript.Lang.UnityBuiltins.parseInt(commandValue);
-                    Global.tuneInpol = UnityEngine.Mathf.Clamp(num2, 0, 20);
-                    chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_TUNEINPOL1"), Global.tuneInpol));
+                if (commandValue.Length > 0) {
+                    int tuneInpol = UnityScript.Lang.UnityBuiltins.parseInt(commandValue);
+                    Global.tuneInpol = UnityEngine.Mathf.Clamp(tuneInpol, 0, 20);
+                    AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_TUNEINPOL1"), Global.tuneInpol));
                 } else {
-                    chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_TUNEINPOL2"), Global.tuneInpol));
+                    AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_TUNEINPOL2"), Global.tuneInpol));
                 }
                 return;
             case "help":
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_NAME"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_VOLUME"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_TUNEINPOL"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_ADMINPW"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_KICK"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_SETADMINPW"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_SETPW"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_RESTART"));
-                chat.AddChatEntry(LNG.Get("CONSOLE_HELP_RESTARTSERVER"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_NAME"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_VOLUME"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_TUNEINPOL"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_ADMINPW"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_KICK"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_SETADMINPW"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_SETPW"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_RESTART"));
+                AddChatEntry(LNG.Get("CONSOLE_HELP_RESTARTSERVER"));
                 return;
         }
-        chat.AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_UNKNOWNCOMMAND"), commandName));
+        AddChatEntry(Boo.Lang.Runtime.RuntimeServices.op_Addition(LNG.Get("CONSOLE_UNKNOWNCOMMAND"), commandName));
     }
     [UnityEngine.RPC]
     public void AdminLogin(string pw, UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
@@ -227,8 +222,7 @@ public class Chat : UnityEngine.MonoBehaviour {
     [UnityEngine.RPC]
     public void Restart(UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
         wannabeAdmin = info.sender;
-        Chat chat = this;
-        if (chat.IsAdmin(wannabeAdmin)) {
+        if (IsAdmin(wannabeAdmin)) {
             Global.restartFlag = true;
         } else {
             networkView.RPC("AddChatEntry", wannabeAdmin, LNG.Get("CONSOLE_NOTADMIN"));
@@ -237,8 +231,7 @@ public class Chat : UnityEngine.MonoBehaviour {
     [UnityEngine.RPC]
     public void RestartServer(UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
         wannabeAdmin = info.sender;
-        Chat chat = this;
-        if (chat.IsAdmin(wannabeAdmin)) {
+        if (IsAdmin(wannabeAdmin)) {
             Global.restartServerFlag = true;
         } else {
             networkView.RPC("AddChatEntry", wannabeAdmin, LNG.Get("CONSOLE_NOTADMIN"));
@@ -247,8 +240,7 @@ public class Chat : UnityEngine.MonoBehaviour {
     [UnityEngine.RPC]
     public void SetPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW, UnityEngine.NetworkMessageInfo info) {
         wannabeAdmin = info.sender;
-        Chat chat = this;
-        if (chat.IsAdmin(wannabeAdmin)) {
+        if (IsAdmin(wannabeAdmin)) {
             UnityEngine.Network.incomingPassword = newPW.ToLower();
         } else {
             networkView.RPC("AddChatEntry", wannabeAdmin, LNG.Get("CONSOLE_NOTADMIN"));
@@ -257,8 +249,7 @@ public class Chat : UnityEngine.MonoBehaviour {
     [UnityEngine.RPC]
     public void SetAdminPW(UnityEngine.NetworkPlayer wannabeAdmin, string newPW, UnityEngine.NetworkMessageInfo info) {
         wannabeAdmin = info.sender;
-        Chat chat = this;
-        if (chat.IsAdmin(wannabeAdmin)) {
+        if (IsAdmin(wannabeAdmin)) {
             Global.adminPassword = newPW.ToLower();
         } else {
             networkView.RPC("AddChatEntry", wannabeAdmin, LNG.Get("CONSOLE_NOTADMIN"));
@@ -267,9 +258,8 @@ public class Chat : UnityEngine.MonoBehaviour {
     [UnityEngine.RPC]
     public void KickPlayer(string name, UnityEngine.NetworkPlayer wannabeAdmin, UnityEngine.NetworkMessageInfo info) {
         wannabeAdmin = info.sender;
-        Chat chat = this;
-        if (chat.IsAdmin(wannabeAdmin)) {
-            chat.KickPlayer(name);
+        if (IsAdmin(wannabeAdmin)) {
+            KickPlayer(name);
         } else {
             networkView.RPC("AddChatEntry", wannabeAdmin, LNG.Get("CONSOLE_NOTADMIN"));
         }

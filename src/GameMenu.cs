@@ -12,7 +12,7 @@ public class GameMenu : MonoBehaviour
         this.gameLevelName = string.Empty;
         this.levelPrefix = 1;
         this.timeoutHostList = 0f;
-        this.lastHostListRequest = Convert.ToSingle(1000 * -1);
+        this.lastHostListRequest = -1000f;
         this.hostListRefreshTimeout = 10f;
         this.natCapable = ConnectionTesterStatus.Undetermined;
         this.filterNATHosts = false;
@@ -50,7 +50,6 @@ public class GameMenu : MonoBehaviour
 
     public void OnFailedToConnect(NetworkConnectionError info)
     {
-        GameMenu self_ = this;
         // An invalid password sets this flag, so the next connection failure after it is not
         // shown; the flag is cleared by that next failure, whatever its cause.
         if (blockNextConnectionFailError) {
@@ -61,17 +60,16 @@ public class GameMenu : MonoBehaviour
                 blockNextConnectionFailError = true;
             }
 
-            self_.ThrowError("Could not Connect\n\n(" + info + ")");
+            ThrowError("Could not Connect\n\n(" + info + ")");
         }
     }
 
     public void OnDisconnectedFromServer(NetworkDisconnection info)
     {
-        GameMenu self_ = this;
         // A normal disconnect (Disconnected) shows no error; only other reasons, such as a lost
         // connection, open the error window.
         if (info != NetworkDisconnection.Disconnected) {
-            self_.ThrowError("Lost Connection to Server\n\n(" + info + ")");
+            ThrowError("Lost Connection to Server\n\n(" + info + ")");
         }
     }
 
@@ -138,7 +136,6 @@ public class GameMenu : MonoBehaviour
 
     public void Update()
     {
-        GameMenu self_ = this;
         // The stadium level name is checked directly, so none of the menu's per-frame work runs
         // during a match.
         if (Application.loadedLevelName == "1_Stadium") {
@@ -152,7 +149,7 @@ public class GameMenu : MonoBehaviour
         // The connection test starts only after the player has opened some panel, and it is
         // repeated every frame until a status sets doneTesting.
         if (doneTesting == false && curGuiWindow != eActiveGuiWindow.undefined) {
-            self_.TestConnection();
+            TestConnection();
         }
 
         // This runs on every frame while this machine is a server and the menu level is loaded.

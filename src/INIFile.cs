@@ -47,34 +47,34 @@ sections = new Hashtable();
 private INIFileSection AddSection(string sectionName) {
 INIFileSection sectionEntry = null;
 // A missing key reads as null from the Hashtable, so a null here means the section is new.
-sectionEntry = (INIFileSection) ((INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)))) ;
+sectionEntry = (INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)));
 if (sectionEntry == null) {
 sections[sectionName] = new INIFileSection(sectionName);
 
-sectionEntry = (INIFileSection)((INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)))) ;
+sectionEntry = (INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)));
 }		
 return sectionEntry;
 }
 
 public bool SectionExists(string sectionName) {
-INIFileSection thisSection = (INIFileSection)((INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)))) ;
+INIFileSection thisSection = (INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[sectionName], typeof(INIFileSection)));
 return !(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thisSection, null));
 }
 
 private iniLineType GetIniLineType(string lineText) {
 iniLineType iniLine = iniLineType.empty;
 // Surrounding whitespace is ignored, so an indented line still classifies by its first character.
-lineText = ((string)(lineText)).Trim();
-if (((string)(lineText)).Length == 0) {
+lineText = lineText.Trim();
+if (lineText.Length == 0) {
 iniLine = iniLineType.empty;
 }
 else {
-if (((string)(lineText)).StartsWith(";")) {
+if (lineText.StartsWith(";")) {
 iniLine = iniLineType.comment;
 }
 else {
 // A section line needs both brackets; "[Video" falls through and is treated as a key/value line.
-if (((string)(lineText)).StartsWith("[") && ((string)(lineText)).EndsWith("]")) {
+if (lineText.StartsWith("[") && lineText.EndsWith("]")) {
 iniLine = iniLineType.section;
 }
 else {
@@ -93,10 +93,10 @@ INIFileSection currentSection = null;
 if (File.Exists(fileName)) {
 StreamReader reader = new StreamReader(fileName, System.Text.Encoding.UTF8);
 while (reader.Peek() > -1) {
-string thisLine = ((string)(reader.ReadLine())).Trim();
+string thisLine = reader.ReadLine().Trim();
 if ((GetIniLineType(thisLine) == iniLineType.section)) {
 // Strips the brackets, so "[Video]" gives the name Video and "[]" gives an empty name.
-thisLine = thisLine.Substring(1, checked(((string)(thisLine)).Length - 2));
+thisLine = thisLine.Substring(1, checked(thisLine.Length - 2));
 if (!(SectionExists(thisLine))) {
 currentSection = AddSection(thisLine);
 }
@@ -110,7 +110,7 @@ else {
 if ((GetIniLineType(thisLine) == iniLineType.keyValue) && currentSection != null && thisLine.Contains("=")) {
 // The text before the first '=' is the key and the text after it is the value, so "volume=80"
 // stores volume as 80.
-string[] split = ((string)(thisLine)).Split(new char[] {
+string[] split = thisLine.Split(new char[] {
 "="[0]});
 currentSection.Add(split[0], split[1]);
 }
@@ -163,7 +163,7 @@ UnityEngine.Debug.Log(keyValue.Key + "=" + keyValue.Value);
 public void WriteValue(string section, string param, string value) {
 INIFileSection sectionEntry = null;
 if (SectionExists(section)) {
-sectionEntry = (INIFileSection)((INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[section], typeof(INIFileSection))));
+sectionEntry = (INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[section], typeof(INIFileSection)));
 }
 else {
 sectionEntry = AddSection(section);
@@ -187,7 +187,7 @@ if (!(SectionExists(section))) {
 return defaultValue;
 }
 string retVal = null;
-INIFileSection thisSection = (INIFileSection)((INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[section], typeof(INIFileSection)))) ;
+INIFileSection thisSection = (INIFileSection)(Boo.Lang.Runtime.RuntimeServices.Coerce(sections[section], typeof(INIFileSection)));
 retVal = thisSection.Get(param, defaultValue);
 return retVal;
 }

@@ -14,20 +14,20 @@ public class SoundManager : MonoBehaviour
 	public static int SoundStateToInt()
 	{
 		var ret = default(int);
-		var _switch1 = SoundManager.soundState;
-		if (_switch1 == SoundState.combat)
+		var state = SoundManager.soundState;
+		if (state == SoundState.combat)
 		{
 			ret = 1;
 		}
 		else
 		{
-			if (_switch1 == SoundState.chestPuzzle)
+			if (state == SoundState.chestPuzzle)
 			{
 				ret = 2;
 			}
 			else
 			{
-				if (_switch1 == SoundState.ballPuzzle)
+				if (state == SoundState.ballPuzzle)
 				{
 					ret = 3;
 				}
@@ -43,26 +43,26 @@ public class SoundManager : MonoBehaviour
 	public static string SoundStateToString()
 	{
 		string ret = "undefined";
-		var _switch2 = SoundManager.soundState;
-		if (_switch2 == SoundState.background)
+		var state = SoundManager.soundState;
+		if (state == SoundState.background)
 		{
 			ret = "background";
 		}
 		else
 		{
-			if (_switch2 == SoundState.combat)
+			if (state == SoundState.combat)
 			{
 				ret = "combat";
 			}
 			else
 			{
-				if (_switch2 == SoundState.chestPuzzle)
+				if (state == SoundState.chestPuzzle)
 				{
 					ret = "chestPuzzle";
 				}
 				else
 				{
-					if (_switch2 == SoundState.ballPuzzle)
+					if (state == SoundState.ballPuzzle)
 					{
 						ret = "ballPuzzle";
 					}
@@ -74,20 +74,19 @@ public class SoundManager : MonoBehaviour
 
 	public static void SetState(int iValue)
 	{
-		var _switch3 = iValue;
-		if (_switch3 == 1)
+		if (iValue == 1)
 		{
 			SoundManager.soundState = SoundState.combat;
 		}
 		else
 		{
-			if (_switch3 == 2)
+			if (iValue == 2)
 			{
 				SoundManager.soundState = SoundState.chestPuzzle;
 			}
 			else
 			{
-				if (_switch3 == 3)
+				if (iValue == 3)
 				{
 					SoundManager.soundState = SoundState.ballPuzzle;
 				}
@@ -129,7 +128,7 @@ public class SoundManager : MonoBehaviour
 		newVolume = Mathf.Clamp(newVolume, 0, 100);
 		Global.volume = newVolume;
 		object[] alistenerArray = FindObjectsOfType(typeof(AudioListener));
-		for (int  ua_1 = 0, ua_2 = alistenerArray.Length ; ua_1 < ua_2; ua_1++)
+		for (int  i = 0, count = alistenerArray.Length ; i < count; i++)
 		{
 			AudioListener.volume = newVolume * 0.01f;
 		}

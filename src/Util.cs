@@ -24,7 +24,7 @@ public class Util : MonoBehaviour
 		{
 			b *= -1;
 		}
-		return (b > _t ? 0 : 1) != 0;
+		return !(b > _t);
 	}
 
 	public static bool YSmoothRotate(float deltaAngle, Transform target, float wannabeAngle)

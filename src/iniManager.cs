@@ -14,8 +14,7 @@ public class iniManager : MonoBehaviour
 	private static string configFile;
 	public static void LoadIni()
 	{
-		INIFile derp = null;
-		derp = new INIFile(RuntimeServices.op_Addition(Application.dataPath, iniManager.configFile));
+		INIFile derp = new INIFile(RuntimeServices.op_Addition(Application.dataPath, iniManager.configFile));
 		Application.targetFrameRate = derp.ReadValue("Global", "fpsMax", Application.targetFrameRate);
 		Global.playerName = derp.ReadValue("Global", "playerName", Global.playerName);
 		Global.volume = derp.ReadValue("Global", "volume", Global.volume);
@@ -37,24 +36,23 @@ public class iniManager : MonoBehaviour
 		Network.sendRate = Mathf.Clamp(Network.sendRate, 1f, 100f);
 		Global.maxPlayers = Mathf.Clamp(Global.maxPlayers, 1, 32);
 		Global.port = Mathf.Clamp(Global.port, 25600, 25800);
-		if (Extensions.get_length(Global.playerName) > Global.maxStringLen)
+		if (Global.playerName.Length > Global.maxStringLen)
 		{
-			Global.playerName = (Global.playerName as string).Remove(Global.maxStringLen);
+			Global.playerName = Global.playerName.Remove(Global.maxStringLen);
 		}
-		if (Extensions.get_length(Global.password) > Global.maxStringLen)
+		if (Global.password.Length > Global.maxStringLen)
 		{
-			Global.password = (Global.password as string).Remove(Global.maxStringLen);
+			Global.password = Global.password.Remove(Global.maxStringLen);
 		}
-		if (Extensions.get_length(Global.adminPassword) > Global.maxStringLen)
+		if (Global.adminPassword.Length > Global.maxStringLen)
 		{
-			Global.adminPassword = (Global.adminPassword as string).Remove(Global.maxStringLen);
+			Global.adminPassword = Global.adminPassword.Remove(Global.maxStringLen);
 		}
 	}
 
 	public static void SaveIni()
 	{
-		INIFile foo = null;
-		foo = new INIFile();
+		INIFile foo = new INIFile();
 		foo.WriteValue("Global", "fpsMax", Application.targetFrameRate);
 		foo.WriteValue("Global", "playerName", Global.playerName);
 		foo.WriteValue("Global", "volume", Global.volume);

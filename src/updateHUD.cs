@@ -12,7 +12,7 @@ public class updateHUD : MonoBehaviour
 	public updateHUD() //build-in constructor
 	{
 		// Starts at -1 so the first Update always draws the bar.
-		fitnessValue = 1f * -1;
+		fitnessValue = -1f;
 		fitnessHudActive = false;
 	}
 
@@ -35,11 +35,10 @@ public class updateHUD : MonoBehaviour
 
 	public void Update()
 	{
-		updateHUD component = this;
 		if (fitnessValue != Global.playerFitness)
 		{
 			fitnessValue = Global.playerFitness;
-			component.SetPercent(fitnessBar, fitnessValue);
+			SetPercent(fitnessBar, fitnessValue);
 		}
 		// Spectators and players without a team hide the bar. Team A and team B show it.
 		if (Global.myPlayer != null)
@@ -70,15 +69,12 @@ public class updateHUD : MonoBehaviour
 			percent = 0;
 		}
 		
-		int num = (int)((float)200 * percent * 0.01f);
-		int num1 = num;
+		int height = (int)(200f * percent * 0.01f);
 		
 		Rect rect = gui.pixelInset;
-		float fheight;
-		rect.height = fheight = (float)num1;
+		rect.height = height;
 
-		Rect rect1;
-		gui.pixelInset = rect1 = rect;
+		gui.pixelInset = rect;
 	}
 
 	public void Main() //build-in method
