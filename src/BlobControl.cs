@@ -272,7 +272,7 @@ public class BlobControl : UnityEngine.MonoBehaviour
 	public void idle()
 	{
 		float deltaTime = UnityEngine.Time.deltaTime;
-		this.controller.Move(UnityEngine.Vector3.up * (this.gravity * -1) * deltaTime);
+		this.controller.Move(UnityEngine.Vector3.up * -this.gravity * deltaTime);
 	}
 
 	public void run(UnityEngine.Vector3 distanceToBall, bool validShot)
@@ -308,7 +308,7 @@ public class BlobControl : UnityEngine.MonoBehaviour
 		// reversal first turns him in place.
 		if (UnityEngine.Vector3.Dot(this.moveDir, base.transform.forward) > 0.5F) 
 		{
-			this.controller.Move((base.transform.forward * curSpeed + UnityEngine.Vector3.up * (this.gravity * -1)) * deltaTime);
+			this.controller.Move((base.transform.forward * curSpeed + UnityEngine.Vector3.up * -this.gravity) * deltaTime);
 		}
 	}
 

@@ -47,7 +47,7 @@ public class BlobNetCode : MonoBehaviour
 	private bool isZombieFlag;
 
 
-	public BlobNetCode() //build-in constructor
+	public BlobNetCode()
 	{
 		jumpFlag = false;
 		// Ring of the 20 most recent received states, newest at index 0.

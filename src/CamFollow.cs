@@ -16,7 +16,7 @@ public class CamFollow : MonoBehaviour
 	/// Negative, so the look point moves towards the ball. Player at x=10 and ball at x=0 gives 10
 	/// + 10 * -0.2 = 8.
 	/// </summary>
-	public float ballPosInfluence = 0.2f * -1;
+	public float ballPosInfluence = -0.2f;
 
 	public float speed = 1f;
 
@@ -52,11 +52,11 @@ public class CamFollow : MonoBehaviour
 
 	private float sensitivityY = 5f;
 
-	private float minimumX = 360f * -1;
+	private float minimumX = -360f;
 
 	private float maximumX = 360f;
 
-	private float minimumY = 90f * -1;
+	private float minimumY = -90f;
 
 	private float maximumY = 90f;
 
@@ -161,7 +161,7 @@ public class CamFollow : MonoBehaviour
 	/// </summary>
 	public float ClampAngle(float angle, float min, float max)
 	{
-		if (angle < 360f * -1)
+		if (angle < -360f)
 		{
 			angle += 360f;
 		}

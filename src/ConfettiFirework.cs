@@ -17,8 +17,8 @@ public class ConfettiFirework : MonoBehaviour {
 		duration = 5f;
 		radius = 1f;
 		onlyOnJump = false;
-		killTime = 1f * -1;
-		nextConfettiTime = 1f * -1;
+		killTime = -1f;
+		nextConfettiTime = -1f;
 	}
 
 	public void Start () {

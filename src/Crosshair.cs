@@ -16,7 +16,7 @@ public class Crosshair : MonoBehaviour {
 		if (Global.showIngameMenu || (Global.myPlayer == null)) return;
 		if ((Global.myPlayer.team != eTeamID.teamA) && (Global.myPlayer.team != eTeamID.teamB))
 		{
-			float tempY = 1000f * -1;
+			float tempY = -1000f;
 			Vector3 tempPos = transform.position;
 			tempPos.y = tempY;
 			transform.position = tempPos;
@@ -24,8 +24,8 @@ public class Crosshair : MonoBehaviour {
 		else
 		{
 			if (lastMousePos != Input.mousePosition) combinedMousePos = lastMousePos = Input.mousePosition;
-			combinedMousePos.x += Input.GetAxis("Stick2 Y") * (1f * -1) * Time.deltaTime * 500;								// right stick - x-axis
-			combinedMousePos.y += Input.GetAxis("Stick2 X") * (1f * -1) * Time.deltaTime * 500;								// right stick - y-axis
+			combinedMousePos.x += Input.GetAxis("Stick2 Y") * -1f * Time.deltaTime * 500;								// right stick - x-axis
+			combinedMousePos.y += Input.GetAxis("Stick2 X") * -1f * Time.deltaTime * 500;								// right stick - y-axis
 			RaycastHit hitInfo = new RaycastHit();
 			if (Physics.Raycast(Camera.main.ScreenPointToRay(combinedMousePos), out hitInfo, 100, layerMask))
 			{

@@ -18,7 +18,7 @@ public class Crowd : MonoBehaviour
 	private Vector3 spawnPos;
 
 
-	public Crowd() //build-in constructor
+	public Crowd()
 	{
 		crowdMinVolume = 0.2f;
 		crowdMaxVolume = 0.8f;
@@ -37,18 +37,18 @@ public class Crowd : MonoBehaviour
 
 	public void Update()
 	{
-		if (!(bool)Global.football)
+		if (!Global.football)
 			return;
 		// Volume rises with the ball's distance from the centre line. Example: |x| = 12.5 gives
 		// 0.5 * 0.6 + 0.2 = 0.5; at 25 or beyond it drops back to the minimum.
-		float num = Global.football.position.x;
-		if (num < 0f)
+		float ballDistX = Global.football.position.x;
+		if (ballDistX < 0f)
 		{
-			num *= 1f * -1;
+			ballDistX *= -1f;
 		}
-		if (num < halfFieldWidth)
+		if (ballDistX < halfFieldWidth)
 		{
-			audio.volume = num / halfFieldWidth * (crowdMaxVolume - crowdMinVolume) + crowdMinVolume;
+			audio.volume = ballDistX / halfFieldWidth * (crowdMaxVolume - crowdMinVolume) + crowdMinVolume;
 		}
 		else
 		{
@@ -65,38 +65,38 @@ public class Crowd : MonoBehaviour
 		if (Time.time <= nextFlashTime)
 			return;
 
-			int num2 = RandomInt.Range(2, 5);
-			float num3 = default(float);
+			int flashHeight = RandomInt.Range(2, 5);
+			float flashDelay = default(float);
 			// Picks one of three stands; the flash height also pushes it further out from the
 			// field edge.
-			int num4 = RandomInt.Range(1, 3);
-			spawnPos.y = num2;
-			if (num4 == 1)
+			int stand = RandomInt.Range(1, 3);
+			spawnPos.y = flashHeight;
+			if (stand == 1)
 			{
-				spawnPos.x = RandomInt.Range(25f * -1, 25f);
-				spawnPos.z = 22f + num2;
+				spawnPos.x = RandomInt.Range(-25f, 25f);
+				spawnPos.z = 22f + flashHeight;
 			}
-			else if (num4 == 2)
+			else if (stand == 2)
 			{
-				spawnPos.x = 31f * -1 - num2;
-				spawnPos.z = RandomInt.Range(20f * -1, 20f);
+				spawnPos.x = -31f - flashHeight;
+				spawnPos.z = RandomInt.Range(-20f, 20f);
 			}
 			else
 			{
-				spawnPos.x = 31f + num2;
-				spawnPos.z = RandomInt.Range(20f * -1, 20f);
+				spawnPos.x = 31f + flashHeight;
+				spawnPos.z = RandomInt.Range(-20f, 20f);
 			}
 			if (Time.time < onGoalFlashTime)
 			{
 				// The next flash waits a random 50% to 150% of the interval.
-				num3 = RandomInt.Range(flashesIntervallOnGoal * 0.5f, flashesIntervallOnGoal * 1.5f);
+				flashDelay = RandomInt.Range(flashesIntervallOnGoal * 0.5f, flashesIntervallOnGoal * 1.5f);
 			}
 			else
 			{
-				num3 = RandomInt.Range(flashesIntervall * 0.5f, flashesIntervall * 1.5f);
+				flashDelay = RandomInt.Range(flashesIntervall * 0.5f, flashesIntervall * 1.5f);
 			}
 			Instantiate(photoFlash, spawnPos, Quaternion.identity);
-			nextFlashTime = Time.time + num3;
+			nextFlashTime = Time.time + flashDelay;
 
 	}
 

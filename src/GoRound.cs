@@ -16,7 +16,7 @@ public class GoRound : MonoBehaviour {
     	
     	if(Input.GetButtonDown("Jump")) {move = !move;	}
     	if(move){
-    		var moveDirection= 9.81f * -1 * Vector3.up  * Time.deltaTime;
+    		var moveDirection= -9.81f * Vector3.up  * Time.deltaTime;
      		transform.LookAt(Vector3.zero);
      		charCon.Move( transform.right * Time.deltaTime * 2 + moveDirection);
      }   	

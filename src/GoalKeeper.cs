@@ -101,7 +101,7 @@ public class GoalKeeper : MonoBehaviour {
 	   		else
 	   			posZ = targetPos.z; 
     		        	    	
-    		var newPosZ = Mathf.Clamp(posZ, goalLineRunRange * -1, goalLineRunRange);
+    		var newPosZ = Mathf.Clamp(posZ, -goalLineRunRange, goalLineRunRange);
     		
     		var totalMoveDist = speed * dt;
     		if(jumpFlag)

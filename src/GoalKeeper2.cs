@@ -124,7 +124,7 @@ public class GoalKeeper2 : MonoBehaviour {
 					// result is clamped to the keeper's run range.
 					var point = Util.GetPointOfIntersection2D(startPosition, startPosition + Vector3.forward, ballPos, ballPos + ballVel);
 					
-					ballGoalImpactPoint.z = Mathf.Clamp(point.z, goalLineRunRange * -1, goalLineRunRange);
+					ballGoalImpactPoint.z = Mathf.Clamp(point.z, -goalLineRunRange, goalLineRunRange);
 				}
 
 								
@@ -148,7 +148,7 @@ public class GoalKeeper2 : MonoBehaviour {
 			// ballMaxDist, the squared ratio is 0.25, so the keeper follows 75% of ball z.
 			var posZ = ballPos.z * (1.0f - distGoalToBallMagnitude / (ballMaxDist * ballMaxDist));
 
-			targetPos.z = Mathf.Clamp(posZ, goalLineRunRange * -1, goalLineRunRange);
+			targetPos.z = Mathf.Clamp(posZ, -goalLineRunRange, goalLineRunRange);
 		}
 		else
 		{
@@ -277,7 +277,7 @@ public class GoalKeeper2 : MonoBehaviour {
     	
     	// With the ball far away, the keeper faces the world origin, which is the pitch centre.
     	if(!isFootballClose)
-    		lookTarget = myPos * -1;
+    		lookTarget = -myPos;
     		
 	   	var tarDir = Quaternion.LookRotation(lookTarget);
 		Util.YSmoothRotate(rotateSpeed, transform, tarDir.eulerAngles.y);

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class LevelManager : MonoBehaviour
 {
-	public LevelManager() //build-in constructor
+	public LevelManager()
 	{
 	}
 

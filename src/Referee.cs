@@ -135,7 +135,7 @@ public class Referee : MonoBehaviour
 		{
 			if (who == 2 || who == 0)
 			{
-				Global.myPlayer.transform.position = new Vector3(this.distFromMiddleLine * -1, 0.5f, RandomInt.Range(this.zRandomDistOnKickoff * -1, this.zRandomDistOnKickoff));
+				Global.myPlayer.transform.position = new Vector3(-this.distFromMiddleLine, 0.5f, RandomInt.Range(-this.zRandomDistOnKickoff, this.zRandomDistOnKickoff));
 				var rotA = Global.myPlayer.transform.rotation;
 				var eulerA = rotA.eulerAngles;
 				eulerA.y = 90f;
@@ -147,7 +147,7 @@ public class Referee : MonoBehaviour
 		{
 			if (who == 3 || who == 0)
 			{
-				Global.myPlayer.transform.position = new Vector3(this.distFromMiddleLine, 0.5f, RandomInt.Range(this.zRandomDistOnKickoff * -1, this.zRandomDistOnKickoff));
+				Global.myPlayer.transform.position = new Vector3(this.distFromMiddleLine, 0.5f, RandomInt.Range(-this.zRandomDistOnKickoff, this.zRandomDistOnKickoff));
 				var rotB = Global.myPlayer.transform.rotation;
 				var eulerB = rotB.eulerAngles;
 				eulerB.y = 270f;
@@ -258,7 +258,7 @@ public class Referee : MonoBehaviour
 			var posOfBall = default(bool);
 			if (Global.football)
 			{
-				posOfBall = Global.football.position.x < this.endGameDist && Global.football.position.x > this.endGameDist * -1;
+				posOfBall = Global.football.position.x < this.endGameDist && Global.football.position.x > -this.endGameDist;
 			}
 			if (Global.timeElapsed > Global.gameDuration + this.additionalTime && !Global.gameOverFlag)
 			{

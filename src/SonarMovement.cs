@@ -246,7 +246,7 @@ public class SonarMovement : UnityEngine.MonoBehaviour
             {
                 // Gravity is a constant fall of fallSpeed per second, not an accumulating
                 // velocity: about 0.196 units per 0.02 s frame.
-                UnityEngine.Vector3 gravity = fallSpeed * -1 * UnityEngine.Vector3.up * UnityEngine.Time.deltaTime;
+                UnityEngine.Vector3 gravity = -fallSpeed * UnityEngine.Vector3.up * UnityEngine.Time.deltaTime;
 
                 // Moving without a side hit sends the next cycle back to aiming straight at the
                 // target.

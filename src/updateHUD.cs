@@ -9,7 +9,7 @@ public class updateHUD : MonoBehaviour
 	private bool fitnessHudActive;
 	private Transform fitnessHud;
 	private Transform fitnessHudBG;
-	public updateHUD() //build-in constructor
+	public updateHUD()
 	{
 		// Starts at -1 so the first Update always draws the bar.
 		fitnessValue = -1f;
@@ -77,7 +77,7 @@ public class updateHUD : MonoBehaviour
 		gui.pixelInset = rect;
 	}
 
-	public void Main() //build-in method
+	public void Main()
 	{
 
 	}
