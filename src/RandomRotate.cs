@@ -13,22 +13,22 @@ public class RandomRotate : MonoBehaviour
 
 	public void Start()
 	{
-		Vector3 up = default(Vector3);
+		Vector3 axis = default(Vector3);
 		// Compared exactly against world axes and mapped to the local one. Any other value leaves
 		// the axis zero.
 		if (this.rotateAxy == Vector3.up)
 		{
-			up = this.transform.up;
+			axis = this.transform.up;
 		}
 		else if (this.rotateAxy == Vector3.right)
 		{
-			up = this.transform.right;
+			axis = this.transform.right;
 		}
 		else if (this.rotateAxy == Vector3.forward)
 		{
-			up = this.transform.forward;
+			axis = this.transform.forward;
 		}
-		this.transform.RotateAround(this.transform.position, up, RandomInt.Range(0, 359));
+		this.transform.RotateAround(this.transform.position, axis, RandomInt.Range(0, 359));
 		// One-shot. Removes only this component, leaving the rotation in place.
 		UnityEngine.Object.Destroy(this);
 	}
