@@ -20,7 +20,7 @@ public class AlignGuiTextureTL : MonoBehaviour
 		{
 			// Top edge is Screen.height - topY, extending down by texture height. With height 768,
 			// topY 10 and texture 64 it gives 694 to 758.
-			int num = checked(Screen.height);
+			int screenHeight = Screen.height;
 			Rect rect2 = default(Rect);
 			rect2.xMin = (float)this.topX;
 			object lhs = this.topX;
@@ -28,10 +28,10 @@ public class AlignGuiTextureTL : MonoBehaviour
 			// Applied only in Awake.
 			object propertyObject = RuntimeServices.GetProperty(this.gui.texture, "width");
 			rect2.xMax = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", lhs, propertyObject));
-			object lhs2 = checked(num - this.topY);
+			object lhs2 = checked(screenHeight - this.topY);
 			object propertyObject2 = RuntimeServices.GetProperty(this.gui.texture, "height");
 			rect2.yMin = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", lhs2, propertyObject2));
-			rect2.yMax = checked(num - this.topY);
+			rect2.yMax = checked(screenHeight - this.topY);
 			this.gui.pixelInset = rect2;
 		}
 	}

@@ -18,7 +18,7 @@ public class Chat : UnityEngine.MonoBehaviour {
         chatText = string.Empty;
         chatEntries = new UnityScript.Lang.Array();
         chatEntryTimeouts = new UnityScript.Lang.Array();
-        bottomLeftBox = new UnityEngine.Rect((float)44, (float)(UnityEngine.Screen.height - 60), (float)712, (float)20);
+        bottomLeftBox = new UnityEngine.Rect(44f, UnityEngine.Screen.height - 60, 712f, 20f);
         shadowChatBox = bottomLeftBox;
         activeChatBox = bottomLeftBox;
         activeChatString = string.Empty;
@@ -59,9 +59,9 @@ public class Chat : UnityEngine.MonoBehaviour {
     }
     public void OnGUI() {
         UnityEngine.GUIStyle gUIStyle = new UnityEngine.GUIStyle();
-        gUIStyle.normal.textColor = new UnityEngine.Color((float)0, (float)0, (float)0);
+        gUIStyle.normal.textColor = new UnityEngine.Color(0f, 0f, 0f);
         UnityEngine.GUI.Label(shadowChatBox, activeChatString, gUIStyle);
-        gUIStyle.normal.textColor = new UnityEngine.Color((float)1, (float)1, (float)0);
+        gUIStyle.normal.textColor = new UnityEngine.Color(1f, 1f, 0f);
         UnityEngine.GUI.Label(activeChatBox, activeChatString, gUIStyle);
         if (Global.inGameChatActive) {
             UnityEngine.GUI.FocusControl("chatInput");

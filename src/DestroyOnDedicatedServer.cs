@@ -13,7 +13,7 @@ public class DestroyOnDedicatedServer : MonoBehaviour
 			// Runs once in Awake. Null entries are skipped.
 			for (int i = 0; i < this.objsToDestroy.Length; i++)
 			{
-				if ((bool)this.objsToDestroy[i])
+				if (this.objsToDestroy[i])
 				{
 					UnityEngine.Object.Destroy(this.objsToDestroy[i]);
 				}

@@ -115,7 +115,7 @@ public class GameMenu : MonoBehaviour
 
     public void Start()
     {
-        ((Component) this).networkView.group = 1;
+        this.networkView.group = 1;
         iniManager.LoadIni();
         instantStartFlag = Global.instantStart;
         LNG.Init();
@@ -159,7 +159,7 @@ public class GameMenu : MonoBehaviour
         if (Network.isServer) {
             Network.RemoveRPCsInGroup(0);
             Network.RemoveRPCsInGroup(1);
-            ((Component) this).networkView.RPC("LoadGame", RPCMode.AllBuffered, new object[]{gameLevelName});
+            this.networkView.RPC("LoadGame", RPCMode.AllBuffered, new object[]{gameLevelName});
         }
 
         // A restart request from elsewhere is turned into an instant start, which MenuGUI and

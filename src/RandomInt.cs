@@ -20,8 +20,7 @@ temp = start;
 start = end;
 end = temp;
 }
-float randomValue = default(float);
-randomValue = ((float)(rnd.NextDouble()));
+float randomValue = (float)rnd.NextDouble();
 return checked((int)(start + UnityEngine.Mathf.Floor((end - start + 1) * randomValue)));
 }
 
@@ -35,8 +34,7 @@ temp = start;
 start = end;
 end = temp;
 }
-float randomValue = default(float);
-randomValue = ((float)(rnd.NextDouble()));
+float randomValue = (float)rnd.NextDouble();
 return start + (end - start) * randomValue;
 }
 

@@ -101,12 +101,12 @@ public class Util : MonoBehaviour
 		{
 			return ret;
 		}
-		Transform tt;
-		for (var o_t = UnityRuntimeServices.GetEnumerator(t); o_t.MoveNext(); )
+		Transform child;
+		for (var children = UnityRuntimeServices.GetEnumerator(t); children.MoveNext(); )
 		{
-			tt = RuntimeServices.Coerce(o_t.Current, typeof(Transform)) as Transform;
-			ret = Util.FindChildNode(tt, s);
-			UnityRuntimeServices.Update(o_t, tt);
+			child = RuntimeServices.Coerce(children.Current, typeof(Transform)) as Transform;
+			ret = Util.FindChildNode(child, s);
+			UnityRuntimeServices.Update(children, child);
 			if (ret)
 			{
 				return ret;
