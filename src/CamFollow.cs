@@ -126,13 +126,13 @@ public class CamFollow : MonoBehaviour
 				this.transform.position = this.transform.position + move * maxStep;
 				// Free flight is held inside z in [-22, 22], x in [-30, 30] and y in [0.6, 20].
 				Vector3 position = this.transform.position;
-				position.z = Mathf.Clamp(this.transform.position.z, -22f, 22f);
+				position.z = Mathf.Clamp(position.z, -22f, 22f);
 				this.transform.position = position;
 				position = this.transform.position;
-				position.x = Mathf.Clamp(this.transform.position.x, -30f, 30f);
+				position.x = Mathf.Clamp(position.x, -30f, 30f);
 				this.transform.position = position;
 				position = this.transform.position;
-				position.y = Mathf.Clamp(this.transform.position.y, 0.6f, 20f);
+				position.y = Mathf.Clamp(position.y, 0.6f, 20f);
 				this.transform.position = position;
 			}
 		}
